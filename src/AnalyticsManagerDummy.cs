@@ -1,0 +1,6 @@
+/// <summary>
+/// Analytics that record nothing; platforms with an analytics service derive their own manager.
+/// </summary>
+public class AnalyticsManagerDummy
+{
+}

@@ -1,0 +1,7 @@
+namespace Platform
+{
+	[System.Serializable]
+	public class ControllerConfig
+	{
+	}
+}

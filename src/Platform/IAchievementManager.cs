@@ -1,0 +1,8 @@
+namespace Platform
+{
+	public interface IAchievementManager
+	{
+		void SetAchieved(IAchievement achievement);
+		void Submit(FloatStat stat);
+	}
+}

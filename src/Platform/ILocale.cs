@@ -1,0 +1,7 @@
+namespace Platform
+{
+	public interface ILocale
+	{
+		Language GetLanguage();
+	}
+}

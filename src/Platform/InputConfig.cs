@@ -1,0 +1,8 @@
+namespace Platform
+{
+	[System.Serializable]
+	public class InputConfig
+	{
+		public float dragFactor = 1f;
+	}
+}

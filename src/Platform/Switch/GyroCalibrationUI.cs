@@ -1,0 +1,8 @@
+using UnityEngine;
+
+namespace Platform.Switch
+{
+	public class GyroCalibrationUI : MonoBehaviour
+	{
+	}
+}
