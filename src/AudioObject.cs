@@ -3,7 +3,7 @@ using UnityDebugger;
 
 /// <summary>
 /// Forwards play and stop to the first enabled playable component, in the order MusicAligned,
-/// TransitionedLoop, SoundPool. Otherwise it drives the plain AudioSource.
+/// TransitionedLoop, SoundPool, DuplicateAudioSource. Otherwise it drives the plain AudioSource.
 /// </summary>
 [RequireComponent(typeof(AudioSource))]
 public class AudioObject : MonoBehaviour, IPlayableAudio
@@ -33,6 +33,8 @@ public class AudioObject : MonoBehaviour, IPlayableAudio
 		else if (CheckUsable(GetComponent<TransitionedLoop>()))
 		{ }
 		else if(CheckUsable(GetComponent<SoundPool>()))
+		{ }
+		else if(CheckUsable(GetComponent<DuplicateAudioSource>()))
 		{ }
 		else if (CheckUsable(GetComponent<AudioSource>()))
 		{ }

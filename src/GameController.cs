@@ -107,7 +107,7 @@ public class GameController : SingletonBehavior<GameController> {
 			data.ticks = System.DateTime.UtcNow.Ticks;
 			// Each time focus returns, progress stamped with current UTC ticks is synced after a
 			// 0.5 s delay.
-			GameStateSyncManager.DelayedSyncData(data, OnSyncSuccesful, delegate (string error) { Debug.Log("error");}, this,0.5f);
+			GameStateSyncManager.DelayedSyncData(data, OnSyncSuccesful, delegate (string error) { Debug.Log(error);}, this,0.5f);
 		}
 	}
 

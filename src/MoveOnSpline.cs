@@ -606,7 +606,7 @@ public class MoveOnSpline : SplineAligned, IMovement {
             // character will stand on the new spline.
             Vector3 offset = this.offset;
             MoveOnSplineOffsetOverwrite overwrite = switchPoint.Spline.GetComponent<MoveOnSplineOffsetOverwrite> ();
-            if (overwrite != null) {
+            if (useSplineOffsets && overwrite != null) {
                 if (overwrite.relative) {
                     offset += overwrite.offset;
                 } else {

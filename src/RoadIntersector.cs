@@ -64,6 +64,17 @@ public class RoadIntersector : Intersector {
     }
 
     protected override void FindIntersections() {
+        CastRays();
+        // Updating this road dropped the links that the neighbours' own rays made to it, so those
+        // rays are cast again.
+        foreach (var neighbour in neighbours) {
+            var road = neighbour as RoadIntersector;
+            if (road != null && road != this && road.isActiveAndEnabled)
+                road.CastRays();
+        }
+    }
+
+    private void CastRays() {
         switch (direction) {
             case Direction.Block:
                 break;

@@ -18,6 +18,7 @@ public class Sheep : MoveOnSpline
         base.Start();
         collider = GetComponent<Collider>();
         animator = GetComponent<Animator>();
+        blockedAction = c => animator.SetBool(blockedId, true);
         characterCollider = Shepherd.character.GetComponent<Collider>();
     }
 

@@ -159,6 +159,8 @@ public class SplineIntersector : Intersector
                 Debugger.LogWarning(this.GetPath() + " has a neighbour set to null. FIND OUT WHY! continuing for now...");
                 continue;
             }
+            if (!neighbourIntersector.isActiveAndEnabled)
+                continue;
 
             FindIntersections(neighbourIntersector);
         }

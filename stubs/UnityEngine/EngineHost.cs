@@ -27,6 +27,7 @@ namespace UnityEngine {
 			Application.Reset();
 			SceneManagement.SceneManager.Reset();
 			Debug.lines.Clear();
+			UnityDebugger.Debugger.LogLevel = UnityDebugger.LogLevel.All; // GameController.Start turns it off
 			EngineLoop.RaiseReset();
 		}
 
@@ -74,5 +75,11 @@ namespace UnityEngine {
 		}
 
 		public static void SetAnimatorState(Animator animator, string stateName) { animator.HostSetState(stateName); }
+
+		// Makes a shader name known to Shader.Find, as a project's shader assets would.
+		public static Shader RegisterShader(string name) { return Shader.Register(name); }
+
+		// How many times Graphics.Blit wrote the texture.
+		public static int BlitCount(RenderTexture texture) { return texture.blitCount; }
 	}
 }

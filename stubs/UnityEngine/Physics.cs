@@ -107,18 +107,20 @@ namespace UnityEngine {
 
 		internal virtual Bounds WorldBounds() => new Bounds(transform.position, Vector3.zero);
 
-		// The world box around a local box through the transform.
-		protected Bounds WorldBox(Vector3 center, Vector3 size) {
-			var b = new Bounds(transform.TransformPoint(center - size * 0.5f), Vector3.zero);
+		// The world box around local bounds through the transform (colliders and renderers).
+		internal static Bounds WorldBox(Transform t, Bounds local) {
+			Vector3 c = local.center, size = local.size;
+			var b = new Bounds(t.TransformPoint(c - size * 0.5f), Vector3.zero);
 			for (int i = 1; i < 8; i++)
-				b.Encapsulate(transform.TransformPoint(center + Vector3.Scale(size, new Vector3((i & 1) - 0.5f, (i >> 1 & 1) - 0.5f, (i >> 2 & 1) - 0.5f))));
+				b.Encapsulate(t.TransformPoint(c + Vector3.Scale(size, new Vector3((i & 1) - 0.5f, (i >> 1 & 1) - 0.5f, (i >> 2 & 1) - 0.5f))));
 			return b;
 		}
 
 		// Slab test against the world bounds. A ray starting inside does not hit, as in Unity.
 		public bool Raycast(Ray ray, out RaycastHit hitInfo, float maxDistance) {
 			hitInfo = default;
-			Bounds b = bounds;
+			if (!Live) return false;
+			Bounds b = WorldBounds();
 			float near = 0, far = maxDistance;
 			int axis = -1;
 			for (int i = 0; i < 3; i++) {
@@ -145,12 +147,12 @@ namespace UnityEngine {
 		public Vector3 center;
 		public Vector3 size = Vector3.one;
 
-		internal override Bounds WorldBounds() => WorldBox(center, size);
+		internal override Bounds WorldBounds() => WorldBox(transform, new Bounds(center, size));
 	}
 
 	public class MeshCollider : Collider {
 		public Mesh sharedMesh;
 
-		internal override Bounds WorldBounds() => sharedMesh != null ? WorldBox(sharedMesh.bounds.center, sharedMesh.bounds.size) : base.WorldBounds();
+		internal override Bounds WorldBounds() => sharedMesh != null ? WorldBox(transform, sharedMesh.bounds) : base.WorldBounds();
 	}
 }

@@ -32,16 +32,42 @@ namespace UnityEngine {
 			}
 			set => sharedMaterials = value;
 		}
+
+		// World bounds of what is drawn, through the transform.
+		public Bounds bounds => Collider.WorldBox(transform, LocalBounds());
+		internal virtual Bounds LocalBounds() => new Bounds();
 	}
 
-	public class MeshRenderer : Renderer { }
+	public class MeshRenderer : Renderer {
+		internal override Bounds LocalBounds() {
+			var filter = GetComponent<MeshFilter>();
+			return filter != null && filter.sharedMesh != null ? filter.sharedMesh.bounds : new Bounds();
+		}
+	}
 
 	public class SpriteRenderer : Renderer {
 		public Sprite sprite;
 		public Color color = Color.white;
+
+		internal override Bounds LocalBounds() => sprite != null ? sprite.bounds : new Bounds();
 	}
 
-	public class Sprite : Object { }
+	public class Sprite : Object {
+		public Texture2D texture { get; private set; }
+		public Rect rect { get; private set; }
+		public Vector2 pivot { get; private set; }
+		public float pixelsPerUnit { get; private set; }
+
+		Sprite() { }
+
+		// pivot is normalized (0.5, 0.5 = centre), as Sprite.Create takes it.
+		public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot, float pixelsPerUnit = 100) =>
+			new Sprite { texture = texture, rect = rect, pivot = new Vector2(pivot.x * rect.width, pivot.y * rect.height), pixelsPerUnit = pixelsPerUnit };
+
+		// Local bounds in world units around the pivot.
+		public Bounds bounds => new Bounds(new Vector3(rect.width * 0.5f - pivot.x, rect.height * 0.5f - pivot.y) / pixelsPerUnit,
+			new Vector3(rect.width, rect.height) / pixelsPerUnit);
+	}
 
 	public class Font : Object { }
 

@@ -1,0 +1,7 @@
+/// <summary>
+/// Something that moves by itself and can be told to stop.
+/// </summary>
+public interface IMovement {
+	bool moving { get; }
+	void stop();
+}
