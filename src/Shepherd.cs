@@ -272,10 +272,11 @@ public class Shepherd : MonoBehaviour
         PathFailReason failReason = SearchPath(target1, null, -1f, 0.5f);
         
         if(failReason == PathFailReason.None)
-        { }
+        { StartMoving(navigator.route); }
         else if(SearchPath(target2, null, -1f, 0.5f) == PathFailReason.None)
         {
             Debugger.Log(string.Format("Switched direction (b/c {0}): {1}", failReason, this.ToString()));
+            StartMoving(navigator.route);
         }
         else
         {
