@@ -72,7 +72,7 @@ public class AnimationSound : MonoBehaviour
         // Find matches direct children by name, or a path that uses '/'.
         var childTransform = transform.Find(child);
         Debugger.AssertNotNull(childTransform, $"child with name {child}", this);
-        return childTransform != null ? childTransform.gameObject : null;
+        return childTransform.gameObject;
     }
 
     public void PlayEvent(AnimationEvent playEvent)
@@ -103,7 +103,7 @@ public class AnimationSound : MonoBehaviour
     /// </summary>
     public void PlayObject(GameObject playObject)
     {
-        if (playObject != null) playObject.StartAudio(checkPlaying);
+        playObject.StartAudio(checkPlaying);
     }
 
     public void StopEvent(AnimationEvent stopEvent)
@@ -130,6 +130,6 @@ public class AnimationSound : MonoBehaviour
 
     public void StopObject(GameObject stopObject)
     {
-        if (stopObject != null) stopObject.EndAudio();
+        stopObject.EndAudio();
     }
 }

@@ -96,8 +96,10 @@ public class AudioTests : EngineTest {
 		Assert.True(step.isPlaying);
 		anim.StopEvent(new AnimationEvent { objectReferenceParameter = bell.gameObject });
 		Assert.False(bell.isPlaying);
-		anim.PlayEvent(new AnimationEvent { stringParameter = "Horn" });
+		// A missing child is reported, and the exception that follows is logged as the engine logs it.
+		anim.gameObject.SendMessage("PlayEvent", new AnimationEvent { stringParameter = "Horn" });
 		Assert.Contains(EngineHost.Logs, l => l.Contains("child with name Horn is null"));
+		Assert.Contains(EngineHost.Logs, l => l.Contains("NullReferenceException"));
 	}
 
 	[Theory]

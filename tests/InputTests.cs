@@ -201,7 +201,7 @@ public class InputTests : EngineTest {
 	}
 
 	[Fact]
-	public void QuickPhysicalDragSwipesAndItsRestUpdatesPathsOnce() {
+	public void QuickPhysicalDragOfARestingBodySwipesAndItsRestUpdatesPathsOnce() {
 		Cam();
 		new GameObject("Input").AddComponent<InputManager>();
 		new GameObject("Game").AddComponent<GameController>();
@@ -214,18 +214,22 @@ public class InputTests : EngineTest {
 		events.intersectionsUpdated.AddListener(() => updates++);
 		var drag = Build<DraggableEvents>("Block", d => d.transform.SetParent(level.transform));
 		drag.gameObject.AddComponent<ApplyForceOnSwipe>();
+		// The block comes to rest before the drag; the drag wakes it, so no stop comes while it is held.
+		EngineHost.RunFor(0.5f);
+		Assert.True(drag.body.IsSleeping());
+		int before = updates;
 		Mouse(960, 540);
 		EngineHost.PressMouse(0);
 		EngineHost.Step();
 		Send(drag, Pointer(-1, Px(0, 0), Vector3.zero), ExecuteEvents.beginDragHandler);
 		EngineHost.Step();
 		Assert.NotNull(UnityEngine.Object.FindObjectOfType<SpringJoint>());
+		Assert.Equal(before, updates);
 		// The EventSystem sends the end before the block's Update sees the moved pointer.
 		Mouse(960 - 108, 540);
 		EngineHost.ReleaseMouse(0);
 		Send(drag, Pointer(-1, Px(-1, 0), Vector3.zero), ExecuteEvents.endDragHandler);
 		Assert.True(drag.body.velocity.x < -90);
-		int before = updates;
 		Assert.True(EngineHost.RunUntil(() => updates > before, 5));
 		EngineHost.RunFor(1);
 		Assert.Equal(before + 1, updates);
@@ -299,20 +303,19 @@ public class InputTests : EngineTest {
 	}
 
 	[Fact]
-	public void I5_MouseDragMovesCameraWithinLimitsAndFlickTweensOn() {
+	public void I5_FingerDragMovesCameraWithinLimitsAndFlickTweensOn() {
 		var cam = ControlledCamera().transform;
-		Mouse(960, 540);
-		EngineHost.PressMouse(0);
+		// One finger drags through the mouse calls, as Unity's input simulates the mouse with touches.
+		Finger(0, new Vector2(960, 540), TouchPhase.Began);
 		EngineHost.Step();
-		Mouse(960 + 192, 540 + 108);
+		Finger(0, new Vector2(960 + 192, 540 + 108), TouchPhase.Moved);
 		EngineHost.Step();
 		Near(new Vector3(1, 1, -10), cam.position);
-		Mouse(1920, 540 + 108);
+		Finger(0, new Vector2(1920, 540 + 108), TouchPhase.Moved);
 		EngineHost.Step();
 		Near(new Vector3(2, 1, -10), cam.position);
 		// The last move, 0.1 of the screen to the left, flicks on three times as far.
-		Mouse(1920 - 192, 540 + 108);
-		EngineHost.ReleaseMouse(0);
+		Finger(0, new Vector2(1920 - 192, 540 + 108), TouchPhase.Ended);
 		EngineHost.Step();
 		EngineHost.RunFor(0.6f);
 		Near(new Vector3(-1, 1, -10), cam.position);
@@ -339,7 +342,7 @@ public class InputTests : EngineTest {
 	[Theory]
 	[InlineData(true, -30)]
 	[InlineData(false, -5)]
-	public void PinchZoomsWithinZoomLimits(bool spread, float z) {
+	public void PinchZoomsWithinZoomLimitsAndTheFingerLeftDragsFromWhereItRests(bool spread, float z) {
 		var control = ControlledCamera();
 		control.zoomSpeed = 100;
 		var a = new Touch { fingerId = 0, position = new Vector2(spread ? 480 : 0, 540), phase = TouchPhase.Began };
@@ -354,6 +357,18 @@ public class InputTests : EngineTest {
 		EngineHost.SetTouches(a, b);
 		EngineHost.Step();
 		Near(new Vector3(0, 0, z), control.transform.position);
+		// The second finger lifts; the first drags on from where it rests, without a jump.
+		a.deltaPosition = b.deltaPosition = Vector2.zero;
+		a.phase = TouchPhase.Stationary;
+		b.phase = TouchPhase.Ended;
+		EngineHost.SetTouches(a, b);
+		EngineHost.Step();
+		EngineHost.Step();
+		a.position += new Vector2(0, -216);
+		a.phase = TouchPhase.Moved;
+		EngineHost.SetTouches(a);
+		EngineHost.Step();
+		Near(new Vector3(0, -2, z), control.transform.position);
 	}
 
 	// ---- I6 MoveTo and MoveOtherTo
@@ -523,15 +538,22 @@ public class InputTests : EngineTest {
 		dragHint.gameObject.AddComponent<FadeOutUIOnDrag>();
 		var tapHint = new GameObject("Tap hint").AddComponent<Image>();
 		tapHint.gameObject.AddComponent<FadeOutUIOnTap>();
-		Mouse(960, 540);
-		EngineHost.PressMouse(0);
-		EngineHost.Step();
-		// Steps of 0.05 of the screen: only their sum passes the drag threshold.
-		for (int i = 1; i <= 3; i++) {
-			Mouse(960 + (drag ? 96 * i : 0), 540);
+		if (drag) {
+			Mouse(960, 540);
+			EngineHost.PressMouse(0);
 			EngineHost.Step();
+			// Steps of 0.05 of the screen: only their sum passes the drag threshold.
+			for (int i = 1; i <= 3; i++) {
+				Mouse(960 + 96 * i, 540);
+				EngineHost.Step();
+			}
+			EngineHost.ReleaseMouse(0);
+		} else {
+			// A finger tap, which Unity's input reports as mouse button 0 too.
+			Finger(0, new Vector2(960, 540), TouchPhase.Began);
+			EngineHost.Step();
+			Finger(0, new Vector2(960, 540), TouchPhase.Ended);
 		}
-		EngineHost.ReleaseMouse(0);
 		EngineHost.Step();
 		Image faded = drag ? dragHint : tapHint, kept = drag ? tapHint : dragHint;
 		EngineHost.RunFor(0.25f);

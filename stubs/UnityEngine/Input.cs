@@ -46,6 +46,14 @@ namespace UnityEngine {
 			up.UnionWith(upQueue);
 			upQueue.Clear();
 			touchesNow = fedTouches.ToArray();
+			// Unity simulates the mouse with touches: while no mouse button 0 is fed, the first touch is that button.
+			if (touchesNow.Length > 0 && !keys.Contains(KeyCode.Mouse0) && !down.Contains(KeyCode.Mouse0) && !up.Contains(KeyCode.Mouse0)) {
+				var first = touchesNow[0];
+				mouse = first.position;
+				if (first.phase == TouchPhase.Began) down.Add(KeyCode.Mouse0);
+				if (first.phase == TouchPhase.Ended || first.phase == TouchPhase.Canceled) up.Add(KeyCode.Mouse0);
+				else keys.Add(KeyCode.Mouse0);
+			}
 			// A finger still down reports Stationary next frame unless the host says otherwise; ended ones go.
 			fedTouches.RemoveAll(t => t.phase == TouchPhase.Ended || t.phase == TouchPhase.Canceled);
 			for (int i = 0; i < fedTouches.Count; i++) {

@@ -14,11 +14,12 @@ namespace UnityEngine {
 		public float breakTorque = float.PositiveInfinity;
 		bool broken;
 
-		// With autoConfigureConnectedAnchor the connected anchor is placed where this joint's anchor is now.
+		// Connecting wakes the body. With autoConfigureConnectedAnchor the connected anchor is placed where this joint's anchor is now.
 		public Rigidbody connectedBody {
 			get => body;
 			set {
 				body = value;
+				if (body != null) body.WakeUp();
 				if (autoConfigureConnectedAnchor) {
 					var p = transform.TransformPoint(anchor);
 					connectedAnchor = body != null ? body.transform.InverseTransformPoint(p) : p;

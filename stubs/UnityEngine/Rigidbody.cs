@@ -3,14 +3,14 @@ namespace UnityEngine {
 	public enum ForceMode { Force = 0, Impulse = 1, VelocityChange = 2, Acceleration = 5 }
 
 	// Moved in the fixed step by its velocity, gravity and drag; nothing collides. It sleeps once its energy has
-	// stayed below Unity's default sleep threshold for 0.4 s.
+	// stayed below Unity's default sleep threshold for 0.4 s; a new velocity or drag, or a joint connecting it, wakes it.
 	public class Rigidbody : Component {
 		const float SleepThreshold = 0.005f, SleepDelay = 0.4f;
 
 		static Rigidbody() { Physics.Init(); }
 
 		public float mass = 1;
-		public float drag;
+		float linearDrag;
 		public float angularDrag = 0.05f;
 		public bool useGravity = true;
 		public bool isKinematic;
@@ -18,6 +18,7 @@ namespace UnityEngine {
 		internal Vector3 v, w;
 		float restTime;
 
+		public float drag { get => linearDrag; set { linearDrag = value; WakeUp(); } }
 		public Vector3 velocity { get => v; set { v = value; WakeUp(); } }
 		public Vector3 angularVelocity { get => w; set { w = value; WakeUp(); } }
 
