@@ -45,8 +45,9 @@ public class AudioObject : MonoBehaviour, IPlayableAudio
 
 	bool CheckUsable(IPlayableAudio playableAudio)
 	{
-		// Disabled candidates are skipped so the next one in order is tried.
-		if(playableAudio == null || !playableAudio.enabled) return false;
+		// Missing and disabled candidates are skipped so the next one in order is tried. The check
+		// goes through Object, since the editor hands out a fake null for a missing component.
+		if(playableAudio as Object == null || !playableAudio.enabled) return false;
 
 		_managed = playableAudio;
 		return true;

@@ -98,6 +98,9 @@ public class DogController : MoveBackAndForth
 
     void StartDelay()
     {
+        // Each new start restarts the delay, so only one stop runs, after the last start.
+        if (stopBarkingRoutine != null)
+            StopCoroutine(stopBarkingRoutine);
         stopBarkingRoutine = StartCoroutine(DelayStopBarking());
     }
 

@@ -99,6 +99,7 @@ public class Draggable : MonoBehaviour, IBeginDragHandler, IEndDragHandler, IDra
         dragAnchor = new GameObject(name + " Drag Anchor").transform;
         var anchorBody = dragAnchor.gameObject.AddComponent<Rigidbody>();
         var spring = dragAnchor.gameObject.AddComponent<SpringJoint>();
+        dragAnchor.gameObject.AddComponent<JointBreakNotifier>().onJointBreak += () => OnJointBreak(breakForce);
 
         body.drag = rigidDrag;
         if (snapToCenter)
@@ -157,12 +158,13 @@ public class Draggable : MonoBehaviour, IBeginDragHandler, IEndDragHandler, IDra
     }
 
     /// <summary>
-    /// Unity calls this when the spring exceeds breakForce; the default infinity means it never
-    /// breaks.
+    /// The anchor's JointBreakNotifier calls this when the spring exceeds breakForce; the default
+    /// infinity means it never breaks. The pointer loses the drag, so its later events are ignored.
     /// </summary>
     private void OnJointBreak(float breakForce)
     {
         stopDragging();
+        dragPointerId = Int32.MinValue;
     }
 
     private void stopDragging()
@@ -178,9 +180,9 @@ public class Draggable : MonoBehaviour, IBeginDragHandler, IEndDragHandler, IDra
 
     Vector3 GetWorldPoint(Vector2 screenPoint)
     {
-        // Clamping to the camera pixel rect keeps the anchor on screen even when the pointer
-        // leaves it.
-        Vector3 pixelPoint = (Vector3)screenPoint.Clamp(Camera.main.pixelRect);
+        // With limitToScreen, clamping to the camera pixel rect keeps the anchor on screen even
+        // when the pointer leaves it.
+        Vector3 pixelPoint = limitToScreen ? (Vector3)screenPoint.Clamp(Camera.main.pixelRect) : (Vector3)screenPoint;
 
         // Depth is the object's distance from the camera less offsetToCamera, so the point lands
         // on the object's plane, or nearer when the offset is positive.

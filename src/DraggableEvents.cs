@@ -93,7 +93,7 @@ public class DraggableEvents : MonoBehaviour, IBeginDragHandler, IDragHandler, I
     private GameController gameController;
     public UnityEvent dragStarted;
     public UnityEvent dragStopped;
-    bool stoppedDrag;
+    bool stoppedDrag = true;
 
     void Awake()
     {
@@ -302,8 +302,8 @@ public class DraggableEvents : MonoBehaviour, IBeginDragHandler, IDragHandler, I
         }
 
         // Once the body sleeps after a release the stop event fires once; stoppedDrag stays true
-        // until the next BeginDrag.
-        if (body.IsSleeping() && !stoppedDrag)
+        // until the next BeginDrag, and starts true, so a body resting before any drag sends none.
+        if (!IsDragged && body.IsSleeping() && !stoppedDrag)
         {
             //case where component is in prefab environment. AnimationTimer workaround
             if (GetComponentInParent<SplineUpdater>())
@@ -404,7 +404,7 @@ public class DraggableEvents : MonoBehaviour, IBeginDragHandler, IDragHandler, I
 
     Vector3 GetWorldPoint(Vector2 screenPoint)
     {
-        Vector3 pixelPoint = (Vector3)screenPoint.Clamp(Camera.main.pixelRect);
+        Vector3 pixelPoint = limitToScreen ? (Vector3)screenPoint.Clamp(Camera.main.pixelRect) : (Vector3)screenPoint;
 
         pixelPoint.z = (transform.position.z - Camera.main.transform.position.z) - offsetToCamera;
 

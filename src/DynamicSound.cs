@@ -49,8 +49,8 @@ public class DynamicSound : MonoBehaviour
     private float maxReleaseSpeed = float.NegativeInfinity;
     private float parameterTargetValue;
     /// <summary>
-    /// Negative means no step has run yet; UpdateParameterValue then seeds it with the current
-    /// time.
+    /// The time of the last ramp step; UpdateParameterValue sets it to the current time whenever a
+    /// new ramp starts, so an idle period is not counted as a step.
     /// </summary>
     private float lastChange = float.NegativeInfinity;
     private int mappingDirection = 1;
@@ -193,6 +193,9 @@ public class DynamicSound : MonoBehaviour
 
     private void OnDisable()
     {
+        // Deactivation ends the ramp and stop coroutines, so later updates must not wait for them.
+        inProgress = false;
+        stopCoroutine = null;
         events.play.Action = null;
         events.playFull.Action = null;
         events.update.Action = null;
@@ -362,7 +365,7 @@ public class DynamicSound : MonoBehaviour
         // it.
         if (inProgress) { yield break; }
 
-        if (lastChange < 0) { lastChange = time; }
+        lastChange = time;
 
         var count = 0;
         inProgress = true;

@@ -48,6 +48,12 @@ public class FadeAudioParameter : SetAudioParameter
         base.ResetParameter();
     }
 
+    void OnDisable()
+    {
+        // Deactivation ends the fade's coroutine; it is let go so that later fades can start.
+        fading = null;
+    }
+
     IEnumerator DoFade(float startValue, float targetValue)
     {
         // Interpolates amplitude instead of decibels. Halfway from -80 to 0 dB gives about -6 dB

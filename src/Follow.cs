@@ -88,7 +88,8 @@ public class Follow : MonoBehaviour {
 		// Objects without a non-kinematic body are placed directly; physical ones are pushed in
 		// FixedUpdate.
 		if (target != null && !PhysicalBody) {
-			if (moveToTarget && Time.time < endTime) {
+			// The first frame past endTime still runs, so the offset ends at zero.
+			if (moveToTarget && Time.time - Time.deltaTime < endTime) {
 				// Linear shrink, e.g. halfway through moveToDuration the offset is half its
 				// initial value.
 				offset = initialOffset * (1 - Mathf.InverseLerp(startTime, endTime, Time.time));

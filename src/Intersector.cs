@@ -55,6 +55,7 @@ public abstract class Intersector : PoolActive<Intersector> {
     protected SplineEvents splineEvents;
     protected CameraMan cameraMan;
     private ChangeSpeed speed;
+    private Action<Vector2, Vector2> resolutionChanged;
 
     #region Properties
     /// <summary>
@@ -147,7 +148,18 @@ public abstract class Intersector : PoolActive<Intersector> {
 
         GameController.Instance.cameraMoveDone.AddListener(UpdateData);
         // Screen-space bounds go stale when the resolution changes, so everything is rebuilt.
-        MainCamera.Behaviour.onResolutionChange += (_, __) => UpdateData();
+        resolutionChanged = (_, __) => UpdateData();
+        MainCamera.Behaviour.onResolutionChange += resolutionChanged;
+    }
+
+    /// <summary>
+    /// The listeners go with this path, so the controller and camera that stay never call it again.
+    /// </summary>
+    protected virtual void OnDestroy() {
+        if (GameController.Instance != null)
+            GameController.Instance.cameraMoveDone.RemoveListener(UpdateData);
+        if (MainCamera.Behaviour != null)
+            MainCamera.Behaviour.onResolutionChange -= resolutionChanged;
     }
 
     protected virtual void Start() {
@@ -169,7 +181,7 @@ public abstract class Intersector : PoolActive<Intersector> {
         if (GameController.LevelActive) {
             ResetIntersections();
             foreach (var neighbour in neighbours) {
-                if (neighbour.ResetIntersections(this))
+                if (neighbour != null && neighbour.ResetIntersections(this))
                     neighbour.UpdateData();
             }
         }
@@ -427,11 +439,10 @@ public abstract class Intersector : PoolActive<Intersector> {
         public bool ignoreHiddenPoints { get; private set; }
         public bool useSearchPosition { get; private set; }
         /// <summary>
-        /// Stored normalized and scaled to length 2, so (1,1) becomes about (1.41,1.41), never
-        /// exactly Vector2.one; the weighting step in GetSplineDistances therefore always runs for
-        /// set weights.
+        /// Stored normalized and scaled to the length of Vector2.one, so equal weights give (1,1) and
+        /// leave distances unweighted, within the range that GetSplineDistances checked.
         /// </summary>
-        public Vector2 pickWeight { get { return _pickWeight; } private set { _pickWeight = value.normalized * 2; } }
+        public Vector2 pickWeight { get { return _pickWeight; } private set { _pickWeight = value.normalized * Vector2.one.magnitude; } }
 
         public bool Usable(Intersector intersector) {
             return !intersector.transitional && intersector.CanUse(tag);

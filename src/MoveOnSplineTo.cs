@@ -57,7 +57,9 @@ public class MoveOnSplineTo : MonoBehaviour {
             if (targetIsNull || success) {
                 if (success) {
                     // These listeners are removed on arrival or restart; a cancellation without
-                    // restart leaves them attached.
+                    // restart leaves them attached, so they are removed first to be added once.
+                    mover.targetReached.RemoveListener (OnTargetReached);
+                    mover.stoppedMoving.RemoveListener (OnMoveCancelled);
                     mover.targetReached.AddListener (OnTargetReached);
                     mover.stoppedMoving.AddListener (OnMoveCancelled);
                 }
@@ -98,11 +100,11 @@ public class MoveOnSplineTo : MonoBehaviour {
 
     void OnMoveCancelled () {
         // Interrupted moves are resumed by the mover itself, so only real stops restart; stepping
-        // the index back retries the same target.
+        // the index back, wrapping like Move, retries the same target.
         if (restartUntilAtTarget && !mover.isInterrupting) {
             mover.targetReached.RemoveListener (OnTargetReached);
             mover.stoppedMoving.RemoveListener (OnMoveCancelled);
-            moveIndex -= 1;
+            moveIndex = (moveIndex + targets.Length - 1) % targets.Length;
             Move ();
         }
     }

@@ -3,6 +3,7 @@ using UnityEngine;
 public class MoveOtherTo : MoveTo {
     [SerializeField] protected Transform other;
     public bool playOnAwake;
+    bool started;
 
     public Transform Other { get => other;
         set {
@@ -12,8 +13,11 @@ public class MoveOtherTo : MoveTo {
     }
 
     protected override void Start () {
+        // OnEnable may have run this already; running it again would drop the move it started.
+        if (started) { return; }
+        started = true;
         base.Start ();
-        moveThisTransform = other;
+        if (other != null) { moveThisTransform = other; }
     }
 
     protected virtual void OnEnable () {

@@ -65,11 +65,13 @@ public class NoiseTexGen : MonoBehaviour
 	}
 	
 	/// <summary>
-	/// The RenderTexture is created in Start and is not owned by any asset, so it has to be
-	/// released and destroyed here.
+	/// The RenderTexture and the material are created in Start and are not owned by any asset, so
+	/// they have to be released and destroyed here.
 	/// </summary>
 	private void OnDestroy()
 	{
+		if (mat != null)
+			Destroy(mat);
 		if (noiseTexture != null) {
 			noiseTexture.Release();
 			DestroyImmediate(noiseTexture);

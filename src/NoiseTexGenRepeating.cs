@@ -46,13 +46,11 @@ public class NoiseTexGenRepeating : MonoBehaviour
 			noiseShader = Shader.Find("Custom/NoiseTexGenRepeating");
 		}
 		
-		// An override replaces the static cache itself, so instances that start later also use the
-		// override shader even if they set none of their own.
-		if (OverrideShader != null)
-			noiseShader = OverrideShader;
+		// An override is this instance's own; the static cache keeps the found shader for the others.
+		var shader = OverrideShader != null ? OverrideShader : noiseShader;
 		
-		if (noiseShader != null) {
-			mat = new Material(noiseShader);
+		if (shader != null) {
+			mat = new Material(shader);
 		} else {
 			Debug.Log("NoiseTexGen: Couldn't find shader NoiseTexGen");
 		}
@@ -68,6 +66,8 @@ public class NoiseTexGenRepeating : MonoBehaviour
 	
 	private void OnDestroy()
 	{
+		if (mat != null)
+			Destroy(mat);
 		if (noiseTexture != null) {
 			noiseTexture.Release();
 			DestroyImmediate(noiseTexture);

@@ -19,7 +19,7 @@ public class PlatformSpecific : MonoBehaviour
 	{
 		#pragma warning disable CS0618 // Type or member is obsolete
 		// Converts the old single enum into the flag fields whenever it holds a value other than
-		// Converted.
+		// Converted, then marks it Converted so later edits of the flags are kept.
 		if (platform != Platforms.Converted)
 		{
 			// reset values to be backwards compatible with deprecated Platform enum
@@ -79,6 +79,7 @@ public class PlatformSpecific : MonoBehaviour
 				}
 				break;
 			}
+			platform = Platforms.Converted;
 		}
 		#pragma warning restore CS0618 // Type or member is obsolete
 	}

@@ -61,7 +61,7 @@ public class Sheep : MoveOnSpline
             animator.SetBool(blockedId, false);
             cancelBlock = false;
         }
-        return base.startMoving(route, cloneRoute, true);
+        return base.startMoving(route, cloneRoute, showFailure);
     }
 
     void _SendBack(Collider collider)

@@ -186,11 +186,13 @@ public class SplineIntersector : Intersector
             return;
         }
 
-        // Two-pointer sweep: j never moves back. A neighbour segment lying entirely left of the
-        // current line1 is dropped for good. Once the neighbour runs out of segments, nothing
-        // further right can match.
+        // Sweep: sorted segments may overlap in x, so each line1 scans the neighbour's segments
+        // from the first one not yet dropped. A neighbour segment lying entirely left of line1 lies
+        // left of every later line1 too, so the first is dropped for good. Once every neighbour
+        // segment is dropped, nothing further right can match.
         bool reachedEnd = false;
 
+        int first = 0;
         int j = 0;
 
         var localIntersections = new SortedList<float, IntersectionStats>();
@@ -199,13 +201,14 @@ public class SplineIntersector : Intersector
         for (int i = 0; i < polygon.Count; i++)
         {
             var line1 = polygon[i];
+            j = first;
 
             while (true)
             {
 
                 if (j >= n.polygon.Count)
                 {
-                    reachedEnd = true;
+                    reachedEnd = first >= n.polygon.Count;
                     break;
                 }
 
@@ -217,7 +220,7 @@ public class SplineIntersector : Intersector
                     // line 2 is somewhere to the right
                     if (line2.Bounds.xMin > line1.Bounds.xMax)
                     {
-                        // line2 lies right of line1, so keep j for the next line1.
+                        // line2 lies right of line1, and so do the neighbour segments after it.
                         break;
                     }
 
@@ -264,13 +267,10 @@ public class SplineIntersector : Intersector
                             }
                         }
                     }
-
-                    // line2 reaches past line1's right end and may cross the next line1 too, so j
-                    // is kept.
-                    if (line2.Bounds.xMax >= line1.Bounds.xMax)
-                    {
-                        break;
-                    }
+                }
+                else if (j == first)
+                {
+                    first++;
                 }
 
                 j++;

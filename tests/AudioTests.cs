@@ -135,6 +135,25 @@ public class AudioTests : EngineTest {
 		EngineHost.RunFor(0.25f);
 		Assert.False(source.isPlaying);
 		Assert.Equal(0f, source.volume);
+		// Played again, a new target some seconds after the ramp ended ramps at the release speed.
+		sound.PlayFull();
+		EngineHost.RunFor(2f);
+		sound.UpdateFromValue(1);
+		EngineHost.RunFor(0.1f);
+		Assert.InRange(source.volume, 0.5f, 0.7f);
+		// Deactivated mid-ramp and mid-stop, it still follows later updates.
+		source.gameObject.SetActive(false);
+		source.gameObject.SetActive(true);
+		sound.UpdateFromValue(10.5f);
+		EngineHost.RunFor(0.5f);
+		Assert.Equal(0.5f, source.volume, 3);
+		sound.Stop();
+		EngineHost.RunFor(0.05f);
+		source.gameObject.SetActive(false);
+		source.gameObject.SetActive(true);
+		sound.UpdateFromValue(20);
+		EngineHost.RunFor(0.6f);
+		Assert.Equal(1f, source.volume);
 	}
 
 	[Fact]
@@ -214,6 +233,15 @@ public class AudioTests : EngineTest {
 		fade.ResetParameter();
 		EngineHost.RunFor(0.2f);
 		Assert.False(mixer.GetFloat("Music", out _));
+		// Deactivated mid-fade, it still takes the next fade.
+		fade.Apply();
+		EngineHost.RunFor(0.2f);
+		fade.gameObject.SetActive(false);
+		fade.gameObject.SetActive(true);
+		fade.FadeTo(-20);
+		EngineHost.RunFor(1.1f);
+		mixer.GetFloat("Music", out float value);
+		Assert.Equal(-20f, value);
 		// Without a mixer nothing is read or written.
 		new GameObject("Unset").AddComponent<FadeAudioParameter>().FadeTo(0);
 	}

@@ -221,6 +221,10 @@ public class CharacterTests : EngineTest {
 		home.Spline = hill;
 		dog.home = home.transform;
 		character.startMoving(new Vector3(6, 0, 0));
+		// Started again within keepBarkingDelay, the dog barks on until that long after the last start.
+		EngineHost.RunFor(0.5f);
+		character.stop();
+		character.startMoving(new Vector3(6, 0, 0));
 		EngineHost.RunFor(1.5f);
 		Assert.False(dog.moving);
 		EngineHost.RunFor(1f);

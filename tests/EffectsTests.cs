@@ -142,6 +142,10 @@ public class EffectsTests : EngineTest {
 		EngineHost.Step();
 		Assert.Equal(2, EngineHost.BlitCount((RenderTexture)lake.material.GetTexture("_OffsetMap")));
 		Assert.Same(ripples, Scene.Get<Material>(noise, "mat").shader);
+		// One that starts later without an override uses the found shader.
+		var pond = Drawn("Pond").gameObject.AddComponent<NoiseTexGenRepeating>();
+		EngineHost.Step();
+		Assert.Equal("Custom/NoiseTexGenRepeating", Scene.Get<Material>(pond, "mat").shader.name);
 	}
 
 	[Theory]

@@ -72,6 +72,20 @@ public class InputTests : EngineTest {
 	}
 
 	[Fact]
+	public void BrokenSpringEndsTheDragAndItsPointerIsIgnored() {
+		Cam();
+		var drag = new GameObject("Box").AddComponent<Draggable>();
+		drag.breakForce = 1;
+		Send(drag, Pointer(-1, Px(0, 0), Vector3.zero), ExecuteEvents.beginDragHandler);
+		Send(drag, Pointer(-1, Px(3, 0), Vector3.zero), ExecuteEvents.dragHandler);
+		EngineHost.RunFor(0.1f);
+		Assert.False(drag.IsDragged);
+		Send(drag, Pointer(-1, Px(4, 0), Vector3.zero), ExecuteEvents.dragHandler);
+		Send(drag, Pointer(-1, Px(4, 0), Vector3.zero), ExecuteEvents.endDragHandler);
+		Assert.False(drag.IsDragged);
+	}
+
+	[Fact]
 	public void SecondPointerNeitherTakesNorEndsTheDrag() {
 		Cam();
 		var drag = new GameObject("Box").AddComponent<Draggable>();
@@ -454,6 +468,12 @@ public class InputTests : EngineTest {
 			m.target = target;
 			m.playOnAwake = true;
 		});
+		// The move that OnEnable started is the one that a cancel stops.
+		EngineHost.RunFor(0.5f);
+		move.CancelMove();
+		EngineHost.RunFor(1f);
+		Assert.InRange(other.position.y, 0.1f, 2.9f);
+		move.StartMove();
 		EngineHost.RunFor(1.1f);
 		Near(target.position, other.position);
 		Near(Vector3.zero, move.transform.position);

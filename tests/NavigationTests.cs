@@ -68,6 +68,42 @@ public class NavigationTests : EngineTest {
 	}
 
 	[Fact]
+	public void RemovedOrBrokenNeighboursLeaveTheCrossingsRight() {
+		var (a, b) = TwoHills();
+		var ia = a.GetComponent<Intersector>();
+		var ib = b.GetComponent<Intersector>();
+		// A neighbour slot left empty in the inspector.
+		ia.neighbours.Add(null);
+		ia.neighbours.Add(ib);
+		EngineHost.Step();
+		Assert.Single(ib.intersections);
+		ia.enabled = false;
+		Assert.Empty(ib.intersections);
+		ia.enabled = true;
+		Assert.Single(ib.intersections);
+		// A level unload destroys B; the camera and the controller stay and go on raising their events.
+		Object.Destroy(b.gameObject);
+		EngineHost.Step();
+		GameController.Instance.AnnouceCameraChanged();
+		Screen.SetResolution(1280, 720, false);
+		EngineHost.Step();
+		Assert.Empty(ia.intersections);
+		Assert.DoesNotContain(EngineHost.Logs, l => l.Contains("Exception"));
+	}
+
+	// Sorted, A's long first segment spans its short last one, which B crosses.
+	[Fact]
+	public void CrossingOnAShortSegmentSpannedByALongOneIsFound() {
+		Level();
+		var a = Hill("A", 0, 0, 0, 10, 0, 2, 4, 1, 4).GetComponent<Intersector>();
+		var b = Hill("B", 0, 1.5f, 3, 1.6f, 5).GetComponent<Intersector>();
+		EngineHost.Step();
+		var crossing = Assert.Single(a.intersections.Values);
+		Assert.Same(b, crossing.other.intersector);
+		Assert.InRange(crossing.Position.y, 3.9f, 4.1f);
+	}
+
+	[Fact]
 	public void LeftwardHillFindsEveryCrossingOfAZigzagInParameterOrder() {
 		Level();
 		var a = Hill("A", 0, 6, 0, 2, 0, -2, 0, -6, 0).GetComponent<Intersector>();
@@ -185,6 +221,18 @@ public class NavigationTests : EngineTest {
 		Assert.Same(takeOff.intersection.other, takeOff.next.intersection);
 		Assert.False(finder.SearchRoute(new Vector2(100, 1000)));
 		Assert.Empty(finder.route);
+	}
+
+	[Fact]
+	public void SingleTargetSearchTakesATapWithinTheTapDistance() {
+		Level();
+		var a = Hill("A", 0, -5, 0, 5, 0);
+		var finder = Walker(a, 0.1f).navigator;
+		finder.checkAllTargetsInRange = false;
+		EngineHost.Step();
+		// 200 pixels above the hill, within a quarter of the screen's height (270 pixels).
+		Assert.True(finder.SearchRoute(OnScreen(a, 0.9f) + new Vector2(0, 200)));
+		Assert.InRange(finder.Target.Parameter, 0.89f, 0.91f);
 	}
 
 	// A's direction, B's exclusive tag and the character's tag.
@@ -461,6 +509,10 @@ public class NavigationTests : EngineTest {
 		Assert.True(mover.moving);
 		Assert.True(EngineHost.RunUntil(() => reached == 1, 5));
 		to.Move();
+		// Stopped on the way to the last target, with the index wrapped already, it retries that one.
+		EngineHost.RunFor(0.2f);
+		mover.stop();
+		Assert.True(mover.moving);
 		Assert.True(EngineHost.RunUntil(() => reached == 2, 5));
 		Assert.Equal(0.7f, mover.Parameter, 3);
 		to.Move();

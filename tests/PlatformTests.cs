@@ -616,6 +616,10 @@ public class PlatformTests : EngineTest {
 		Assert.Equal(devices, specific.devices);
 		Assert.Equal(platforms, specific.platforms);
 		Assert.Equal(features, specific.features);
+		// Converted once, later edits of the flags are kept.
+		specific.devices = DeviceClass.Console;
+		specific.gameObject.SendMessage("OnValidate");
+		Assert.Equal(DeviceClass.Console, specific.devices);
 	}
 
 	// ---- P9 Switch and PS4 parts

@@ -32,8 +32,12 @@ namespace UnityEngine {
 
 		internal override bool Enabled { get { return enabledFlag; } }
 
+		// As in Unity, a destroyed behaviour throws when asked.
 		public bool enabled {
-			get { return enabledFlag; }
+			get {
+				if (destroyed) throw new MissingReferenceException("The object of type " + GetType().Name + " has been destroyed but you are still trying to access it.");
+				return enabledFlag;
+			}
 			set {
 				if (enabledFlag == value) return;
 				enabledFlag = value;

@@ -36,4 +36,8 @@ namespace UnityEngine {
 		public UnityException() { }
 		public UnityException(string message) : base(message) { }
 	}
+
+	public class MissingReferenceException : Exception {
+		public MissingReferenceException(string message) : base(message) { }
+	}
 }
