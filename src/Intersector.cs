@@ -55,6 +55,8 @@ public abstract class Intersector : PoolActive<Intersector> {
     protected SplineEvents splineEvents;
     protected CameraMan cameraMan;
     private ChangeSpeed speed;
+    private GameController gameController;
+    private MainCamera resolutionSource;
     private Action<Vector2, Vector2> resolutionChanged;
 
     #region Properties
@@ -146,20 +148,23 @@ public abstract class Intersector : PoolActive<Intersector> {
         splineEvents = GetComponent<SplineEvents>();
         speed = GetComponent<ChangeSpeed>();
 
-        GameController.Instance.cameraMoveDone.AddListener(UpdateData);
+        gameController = GameController.Instance;
+        gameController.cameraMoveDone.AddListener(UpdateData);
         // Screen-space bounds go stale when the resolution changes, so everything is rebuilt.
         resolutionChanged = (_, __) => UpdateData();
-        MainCamera.Behaviour.onResolutionChange += resolutionChanged;
+        resolutionSource = MainCamera.Behaviour;
+        resolutionSource.onResolutionChange += resolutionChanged;
     }
 
     /// <summary>
     /// The listeners go with this path, so the controller and camera that stay never call it again.
+    /// Those subscribed to are kept, so no lookup runs while a level unloads.
     /// </summary>
     protected virtual void OnDestroy() {
-        if (GameController.Instance != null)
-            GameController.Instance.cameraMoveDone.RemoveListener(UpdateData);
-        if (MainCamera.Behaviour != null)
-            MainCamera.Behaviour.onResolutionChange -= resolutionChanged;
+        if (gameController != null)
+            gameController.cameraMoveDone.RemoveListener(UpdateData);
+        if (resolutionSource != null)
+            resolutionSource.onResolutionChange -= resolutionChanged;
     }
 
     protected virtual void Start() {
