@@ -19,7 +19,7 @@ public class AudioTests : EngineTest {
 	}
 
 	[Fact]
-	public void A1_StartAudioPlaysThroughPoolOrSourceAndEndAudioStops() {
+	public void StartAudioPlaysThroughPoolOrSourceAndEndAudioStops() {
 		var pooled = Sound("Pooled", 1);
 		var pool = pooled.gameObject.AddComponent<SoundPool>();
 		pool.clips = new[] { Clip("a", 1), Clip("b", 1) };
@@ -45,7 +45,7 @@ public class AudioTests : EngineTest {
 	}
 
 	[Fact]
-	public void A1_FirstEnabledPlayableRunsIntroLoopAndOutro() {
+	public void FirstEnabledPlayableRunsIntroLoopAndOutro() {
 		var source = Sound("Wind", 1);
 		source.gameObject.AddComponent<MusicAligned>().enabled = false;
 		var loop = source.gameObject.AddComponent<TransitionedLoop>();
@@ -65,7 +65,7 @@ public class AudioTests : EngineTest {
 	}
 
 	[Fact]
-	public void A1_MusicAlignedStartsOnTheNextBeat() {
+	public void MusicAlignedStartsOnTheNextBeat() {
 		var source = Sound("Drums", 4);
 		source.gameObject.AddComponent<MusicAligned>().interval = 0.5f;
 		EngineHost.Step();
@@ -81,7 +81,7 @@ public class AudioTests : EngineTest {
 	}
 
 	[Fact]
-	public void A2_AnimationEventsPlayTheChildByNumberNameOrObject() {
+	public void AnimationEventsPlayTheChildByNumberNameOrObject() {
 		var anim = new GameObject("Character").AddComponent<AnimationSound>();
 		var step = Sound("Step Sound", 1, anim.transform);
 		var react = Sound("React Sound", 1, anim.transform);
@@ -105,7 +105,7 @@ public class AudioTests : EngineTest {
 	[Theory]
 	[InlineData(true)]
 	[InlineData(false)]
-	public void A2_CheckPlayingKeepsARunningSound(bool checkPlaying) {
+	public void CheckPlayingKeepsARunningSound(bool checkPlaying) {
 		var anim = new GameObject("Sheep").AddComponent<AnimationSound>();
 		anim.checkPlaying = checkPlaying;
 		var step = Sound("Step Sound", 2, anim.transform);
@@ -116,7 +116,7 @@ public class AudioTests : EngineTest {
 	}
 
 	[Fact]
-	public void A3_VolumeRampsAtAttackAndFadesOutBeforeStopping() {
+	public void VolumeRampsAtAttackAndFadesOutBeforeStopping() {
 		var source = Sound("Engine", 10);
 		var sound = source.gameObject.AddComponent<DynamicSound>();
 		Scene.Set(sound, "attack", 0.5f);
@@ -157,7 +157,7 @@ public class AudioTests : EngineTest {
 	}
 
 	[Fact]
-	public void A3_SubscribedEventsStartAndStopOnlyWhileEnabled() {
+	public void SubscribedEventsStartAndStopOnlyWhileEnabled() {
 		var hill = new GameObject("Hill").AddComponent<SplineEvents>();
 		var go = new GameObject("Rumble");
 		go.SetActive(false);
@@ -182,7 +182,7 @@ public class AudioTests : EngineTest {
 	}
 
 	[Fact]
-	public void A4_DuplicatePlaysToItsOverrideGroupWithTheSource() {
+	public void DuplicatePlaysToItsOverrideGroupWithTheSource() {
 		var go = new GameObject("Music");
 		go.SetActive(false);
 		var source = go.AddComponent<AudioSource>();
@@ -205,7 +205,7 @@ public class AudioTests : EngineTest {
 	[Theory]
 	[InlineData(false, -40f)]
 	[InlineData(true, -6.02f)]
-	public void A5_FadeReachesItsTargetInItsDuration(bool linearizeDB, float halfway) {
+	public void FadeReachesItsTargetInItsDuration(bool linearizeDB, float halfway) {
 		var mixer = new AudioMixer();
 		mixer.SetFloat("Music", -80);
 		var fade = new GameObject("Fade In").AddComponent<FadeAudioParameter>();
@@ -222,7 +222,7 @@ public class AudioTests : EngineTest {
 	}
 
 	[Fact]
-	public void A5_ResetDuringAFadeHandsTheParameterBack() {
+	public void ResetDuringAFadeHandsTheParameterBack() {
 		var mixer = new AudioMixer();
 		mixer.SetFloat("Music", -80);
 		var fade = new GameObject("Fade In").AddComponent<FadeAudioParameter>();
@@ -249,7 +249,7 @@ public class AudioTests : EngineTest {
 	[Theory]
 	[InlineData(false)]
 	[InlineData(true)]
-	public void A6_ControllerSoundPlaysThroughLocatorRumble(bool alsoPlayAudioSource) {
+	public void ControllerSoundPlaysThroughLocatorRumble(bool alsoPlayAudioSource) {
 		var field = typeof(Locator).GetField("_rumble", BindingFlags.Static | BindingFlags.NonPublic);
 		var native = (IRumbleController)field.GetValue(null);
 		// The logging decorator around the native controller shows what reaches Locator.Rumble.
@@ -273,7 +273,7 @@ public class AudioTests : EngineTest {
 	}
 
 	[Fact]
-	public void A7_SoundPlaysWhenParticlesStartAndAgainOnlyAfterTheyStop() {
+	public void SoundPlaysWhenParticlesStartAndAgainOnlyAfterTheyStop() {
 		var sparks = new GameObject("Sparks").AddComponent<PlaySoundOnEmission>();
 		var system = sparks.GetComponent<ParticleSystem>();
 		var main = system.main;
@@ -295,7 +295,7 @@ public class AudioTests : EngineTest {
 	}
 
 	[Fact]
-	public void A8_SwitchingSplinesPicksTheSurfacePool() {
+	public void SwitchingSplinesPicksTheSurfacePool() {
 		var grass = Scene.Spline("Meadow", false, new Vector3(-5, 0, 0), Vector3.zero);
 		grass.gameObject.AddComponent<SplineMaterial>().material = SurfaceType.Grass;
 		var bare = Scene.Spline("Path", false, Vector3.zero, new Vector3(5, 0, 0));
@@ -319,7 +319,7 @@ public class AudioTests : EngineTest {
 	}
 
 	[Fact]
-	public void A9_SilenceIsMinus80DecibelsAndDurationsFollowPitch() {
+	public void SilenceIsMinus80DecibelsAndDurationsFollowPitch() {
 		Assert.Equal(-80f, 0f.LinearToDecibel());
 		Assert.Equal(-80f, 0f.LinearToDecibel(10));
 		Assert.Equal(0.0001f, (-80f).DecibelToLinear(), 6);
@@ -337,7 +337,7 @@ public class AudioTests : EngineTest {
 	[InlineData(1f, 0f)]
 	[InlineData(0.5f, -6.0206f)]
 	[InlineData(0.1f, -20f)]
-	public void A9_DecibelsAndAmplitudesConvertBothWays(float linear, float dB) {
+	public void DecibelsAndAmplitudesConvertBothWays(float linear, float dB) {
 		Assert.Equal(dB, linear.LinearToDecibel(), 3);
 		Assert.Equal(dB / 2, linear.LinearToDecibel(10), 3);
 		Assert.Equal(linear, dB.DecibelToLinear(), 4);

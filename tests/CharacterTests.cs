@@ -45,7 +45,7 @@ public class CharacterTests : EngineTest {
 	[Theory]
 	[InlineData(-4f, 5f, 3f)]
 	[InlineData(4f, -5f, -3f)]
-	public void N6_FollowerEndsSetDistanceBehindCharacter(float from, float to, float behind) {
+	public void FollowerEndsSetDistanceBehindCharacter(float from, float to, float behind) {
 		var hill = Hill();
 		var character = Player(hill, from);
 		var follower = Follower(hill, -7f);
@@ -99,7 +99,7 @@ public class CharacterTests : EngineTest {
 	}
 
 	[Fact]
-	public void N7_FlockRestsTapMovesItCharacterSendsItBack() {
+	public void FlockRestsTapMovesItCharacterSendsItBack() {
 		var hill = Hill();
 		var character = Player(hill, 7f);
 		var flock = Flock(hill, -2f, -5f, 4f);
@@ -198,7 +198,7 @@ public class CharacterTests : EngineTest {
 	}
 
 	[Fact]
-	public void N8_DogPatrolsTurnsAtEdgeBarksAndWalksHome() {
+	public void DogPatrolsTurnsAtEdgeBarksAndWalksHome() {
 		var hill = Hill(14f);
 		var dog = Dog(hill, 0f);
 		var visuals = dog.transform.Find("Visuals");

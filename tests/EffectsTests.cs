@@ -12,7 +12,7 @@ public class EffectsTests : EngineTest {
 	}
 
 	[Fact]
-	public void E1_WindSetsShaderOffsetsAndTorqueAndShapingWobblesVisibleOnes() {
+	public void WindSetsShaderOffsetsAndTorqueAndShapingWobblesVisibleOnes() {
 		var wind = new GameObject("Main Camera").AddComponent<WindManager>();
 		var grass = Drawn("Grass");
 		var shader = grass.gameObject.AddComponent<ApplyWindToShader>();
@@ -50,7 +50,7 @@ public class EffectsTests : EngineTest {
 	}
 
 	[Fact]
-	public void E1_DisabledListenerGetsNoWind() {
+	public void DisabledListenerGetsNoWind() {
 		new GameObject("Main Camera").AddComponent<WindManager>();
 		var reed = Drawn("Reed");
 		reed.gameObject.AddComponent<ApplyWindToShader>().strengthToOffset = new MapFloat(0, 15, 0, 1.5f);
@@ -60,7 +60,7 @@ public class EffectsTests : EngineTest {
 	}
 
 	[Fact]
-	public void E2_ShadowFollowsHeightAndRollAndAnimatesWave() {
+	public void ShadowFollowsHeightAndRollAndAnimatesWave() {
 		var boat = new GameObject("Boat").transform;
 		var root = new GameObject("Shadow Root").transform;
 		root.position = new Vector3(0, -1, 0);
@@ -82,7 +82,7 @@ public class EffectsTests : EngineTest {
 	}
 
 	[Fact]
-	public void E2_JointLimitSetsTheHeightRange() {
+	public void JointLimitSetsTheHeightRange() {
 		var boat = new GameObject("Boat");
 		boat.AddComponent<ConfigurableJoint>().linearLimit = new SoftJointLimit { limit = 2 };
 		boat.GetComponent<Rigidbody>().isKinematic = true;
@@ -98,7 +98,7 @@ public class EffectsTests : EngineTest {
 	}
 
 	[Fact]
-	public void E3_WaveShadowMovesWithTargetAndSetsOffsetAndFade() {
+	public void WaveShadowMovesWithTargetAndSetsOffsetAndFade() {
 		var target = new GameObject("Boat").transform;
 		var root = new GameObject("Shadow Root").transform;
 		root.position = new Vector3(1, -1, 0);
@@ -120,7 +120,7 @@ public class EffectsTests : EngineTest {
 	}
 
 	[Fact]
-	public void E4_NoiseIsBlittedEachFrameWithTheFoundShader() {
+	public void NoiseIsBlittedEachFrameWithTheFoundShader() {
 		var shader = EngineHost.RegisterShader("Custom/NoiseTexGen");
 		var water = Drawn("Water");
 		var noise = water.gameObject.AddComponent<NoiseTexGen>();
@@ -132,7 +132,7 @@ public class EffectsTests : EngineTest {
 	}
 
 	[Fact]
-	public void E4_RepeatingNoiseUsesItsOverrideShader() {
+	public void RepeatingNoiseUsesItsOverrideShader() {
 		EngineHost.RegisterShader("Custom/NoiseTexGenRepeating");
 		var ripples = EngineHost.RegisterShader("Custom/Ripples");
 		var lake = Drawn("Lake");
@@ -151,7 +151,7 @@ public class EffectsTests : EngineTest {
 	[Theory]
 	[InlineData(typeof(NoiseTexGen))]
 	[InlineData(typeof(NoiseTexGenRepeating))]
-	public void E4_MissingRendererIsReported(Type type) {
+	public void MissingRendererIsReported(Type type) {
 		EngineHost.RegisterShader("Custom/" + type.Name);
 		var noise = new GameObject("Empty").AddComponent(type);
 		EngineHost.Step();
@@ -162,7 +162,7 @@ public class EffectsTests : EngineTest {
 	}
 
 	[Fact]
-	public void E5_LayersMoveByDepthAgainstAnOrthographicCamera() {
+	public void LayersMoveByDepthAgainstAnOrthographicCamera() {
 		var camera = Scene.MainCamera(new Vector3(0, 0, -10), true);
 		var hills = new GameObject("Hills").transform;
 		hills.position = new Vector3(4, 2, 75);
@@ -177,7 +177,7 @@ public class EffectsTests : EngineTest {
 	}
 
 	[Fact]
-	public void E5_PerspectiveCameraSwitchesParallaxOff() {
+	public void PerspectiveCameraSwitchesParallaxOff() {
 		var camera = Scene.MainCamera(new Vector3(0, 0, -10));
 		var hills = new GameObject("Hills").transform;
 		hills.position = new Vector3(4, 2, 75);
@@ -194,7 +194,7 @@ public class EffectsTests : EngineTest {
 	[InlineData(1, 1, -1, -45)]
 	[InlineData(-1, -1, 1, -45)]
 	[InlineData(-1, -1, -1, 45)]
-	public void E6_PointAtTurnsToTargetAboveAndBelow(float initialX, float x, float y, float angle) {
+	public void PointAtTurnsToTargetAboveAndBelow(float initialX, float x, float y, float angle) {
 		var pointer = new GameObject("Arrow").AddComponent<PointAt>();
 		pointer.initialDirection = new Vector3(initialX, 0, 0);
 		pointer.target = new GameObject("Target").transform;
@@ -204,7 +204,7 @@ public class EffectsTests : EngineTest {
 	}
 
 	[Fact]
-	public void E7_ScaleSwingsBetweenStartAndTargetAndResetsOnDisable() {
+	public void ScaleSwingsBetweenStartAndTargetAndResetsOnDisable() {
 		var scaler = new GameObject("Glow").AddComponent<PingPongScaler>();
 		scaler.start = 0.5f;
 		scaler.target = 1.5f;
@@ -219,7 +219,7 @@ public class EffectsTests : EngineTest {
 	[Theory]
 	[InlineData(true)]
 	[InlineData(false)]
-	public void E8_SystemsGetNewSeedsAndKeepPlaying(bool includeFromChildren) {
+	public void SystemsGetNewSeedsAndKeepPlaying(bool includeFromChildren) {
 		var dust = new GameObject("Dust");
 		dust.SetActive(false);
 		var own = dust.AddComponent<ParticleSystem>();
@@ -236,7 +236,7 @@ public class EffectsTests : EngineTest {
 	}
 
 	[Fact]
-	public void E9_CopiesLieOneWidthApartUnderCloned() {
+	public void CopiesLieOneWidthApartUnderCloned() {
 		var rock = new GameObject("Rock");
 		rock.transform.position = Vector3.right;
 		rock.AddComponent<SpriteRenderer>().sprite = Sprite.Create(new Texture2D(200, 100), new Rect(0, 0, 200, 100), new Vector2(0.5f, 0.5f));
@@ -260,7 +260,7 @@ public class EffectsTests : EngineTest {
 	}
 
 	[Fact]
-	public void E9_StartClonesOnlyWhereNoCopiesAre() {
+	public void StartClonesOnlyWhereNoCopiesAre() {
 		var bare = new GameObject("Bare").AddComponent<Duplicate>();
 		bare.amount = 0;
 		var done = new GameObject("Done");
@@ -273,7 +273,7 @@ public class EffectsTests : EngineTest {
 	}
 
 	[Fact]
-	public void E10_OwnMeshVerticesMoveAgainstTheSplineNormal() {
+	public void OwnMeshVerticesMoveAgainstTheSplineNormal() {
 		var spline = Scene.Spline("Hill", false, new Vector3(-5, 0, 0), new Vector3(5, 0, 0));
 		var normal = new Vector3(0, 0.8f, -0.6f);
 		foreach (var node in spline.GetComponentsInChildren<SplineNode>()) node.normal = normal;

@@ -11,7 +11,7 @@ using UnityEngine.UI;
 using Xunit;
 
 /// <summary>
-/// Game flow G1-G8: the controller's flags and pause, level end and saved progress, the sync on
+/// Game flow: the controller's flags and pause, level end and saved progress, the sync on
 /// focus, interaction checks, the PC settings rows, PickLevelColor and AspectRatioDelay.
 /// </summary>
 public class GameFlowTests : EngineTest {
@@ -78,10 +78,10 @@ public class GameFlowTests : EngineTest {
 		return delay;
 	}
 
-	// ---- G1 Shaping and input flags
+	// ---- Shaping and input flags
 
 	[Fact]
-	public void G1_OverlappingShapingKeepsMovementOffAndLockInputMasksBothFlags() {
+	public void OverlappingShapingKeepsMovementOffAndLockInputMasksBothFlags() {
 		var gc = Controller();
 		int started = 0, done = 0;
 		gc.shapingStarted.AddListener(() => started++);
@@ -131,10 +131,10 @@ public class GameFlowTests : EngineTest {
 		Assert.Equal(1, raised);
 	}
 
-	// ---- G2 Pause
+	// ---- Pause
 
 	[Fact]
-	public void G2_TwoPauseSourcesKeepTheGamePausedUntilBothRelease() {
+	public void TwoPauseSourcesKeepTheGamePausedUntilBothRelease() {
 		var gc = Controller();
 		var onPause = new GameObject("Pause Menu").AddComponent<OnPause>();
 		int paused = 0, resumed = 0;
@@ -171,10 +171,10 @@ public class GameFlowTests : EngineTest {
 		Assert.Equal(1f, Time.timeScale);
 	}
 
-	// ---- G3 Level end and saved progress
+	// ---- Level end and saved progress
 
 	[Fact]
-	public void G3_FinishedLevelIsAnnouncedThenSavedForTheNextRun() {
+	public void FinishedLevelIsAnnouncedThenSavedForTheNextRun() {
 		NewRun();
 		var list = Levels("Meadow", "Hills", "Coast");
 		var gc = Controller(list);
@@ -218,10 +218,10 @@ public class GameFlowTests : EngineTest {
 		Assert.False(iOSHapticFeedback.Instance.useHaptic);
 	}
 
-	// ---- G4 Sync on focus
+	// ---- Sync on focus
 
 	[Fact]
-	public void G4_FocusLoadsTheLevelOfANewerSyncedRecordAndOtherwiseKeepsItsOwn() {
+	public void FocusLoadsTheLevelOfANewerSyncedRecordAndOtherwiseKeepsItsOwn() {
 		NewRun();
 		var list = Levels("Meadow", "Hills", "Coast");
 		Controller(list);
@@ -283,10 +283,10 @@ public class GameFlowTests : EngineTest {
 		Assert.DoesNotContain("Save successful", EngineHost.Logs[0]);
 	}
 
-	// ---- G5 Interaction checks
+	// ---- Interaction checks
 
 	[Fact]
-	public void G5_CanInteractOverAnInteractiveObjectUnlessAHillOrABlockIsInTheWay() {
+	public void CanInteractOverAnInteractiveObjectUnlessAHillOrABlockIsInTheWay() {
 		Scene.MainCamera(new Vector3(0, 0, -10));
 		var gc = Controller();
 		var target = Box("Interactive", 0);
@@ -312,10 +312,10 @@ public class GameFlowTests : EngineTest {
 		Assert.Equal((drag, interact), (gc.CanDrag(Centre), gc.CanInteract(Centre)));
 	}
 
-	// ---- G6 PC settings
+	// ---- PC settings
 
 	[Fact]
-	public void G6_MusicRowMovesBarsAndVolumeAndResolutionRowWalksTheScreenSizes() {
+	public void MusicRowMovesBarsAndVolumeAndResolutionRowWalksTheScreenSizes() {
 		NewRun();
 		var music = Row(PCSettings.Type.Music);
 		int changes = 0;
@@ -378,10 +378,10 @@ public class GameFlowTests : EngineTest {
 		Assert.False(row.buttonLeft.interactable);
 	}
 
-	// ---- G7 PickLevelColor
+	// ---- PickLevelColor
 
 	[Fact]
-	public void G7_FadeImagesTakeTheLevelsColoursWithTheirAlpha() {
+	public void FadeImagesTakeTheLevelsColoursWithTheirAlpha() {
 		var list = Levels("Meadow", "Hills");
 		list.levels[1].fadeInColor = new Color(1, 0, 0, 0.2f);
 		list.levels[1].fadeOutColor = Color.blue;
@@ -404,10 +404,10 @@ public class GameFlowTests : EngineTest {
 		Assert.Equal(new Color(0.2f, 0.4f, 0.6f, 0), image.color);
 	}
 
-	// ---- G8 AspectRatioDelay
+	// ---- AspectRatioDelay
 
 	[Fact]
-	public void G8_DelayFinishesAfterTheWideScreenDelayAndCancelStopsIt() {
+	public void DelayFinishesAfterTheWideScreenDelayAndCancelStopsIt() {
 		int finished = 0;
 		var delay = Delay(() => finished++);
 		EngineHost.RunFor(1.4f);

@@ -5,7 +5,7 @@ using UnityEngine.UI;
 using Xunit;
 
 /// <summary>
-/// Input, dragging, camera and UI: I1-I10. No input module sends pointer events here, so the tests
+/// Input, dragging, camera and UI. No input module sends pointer events here, so the tests
 /// play the EventSystem's part with ExecuteEvents on the object the pointer hit.
 /// </summary>
 public class InputTests : EngineTest {
@@ -47,10 +47,10 @@ public class InputTests : EngineTest {
 
 	static void Mouse(float x, float y) { EngineHost.SetMousePosition(new Vector2(x, y)); }
 
-	// ---- I1 Draggable
+	// ---- Draggable
 
 	[Fact]
-	public void I1_DragPullsBodyToPointerAndQuickReleaseSwipes() {
+	public void DragPullsBodyToPointerAndQuickReleaseSwipes() {
 		Cam();
 		var drag = new GameObject("Box").AddComponent<Draggable>();
 		var body = drag.GetComponent<Rigidbody>();
@@ -136,10 +136,10 @@ public class InputTests : EngineTest {
 		Assert.Equal(1, body.drag);
 	}
 
-	// ---- I2 DraggableEvents
+	// ---- DraggableEvents
 
 	[Fact]
-	public void I2_TapDragFollowsPointerAnnouncesShapingAndEndsOnRelease() {
+	public void TapDragFollowsPointerAnnouncesShapingAndEndsOnRelease() {
 		Cam();
 		new GameObject("Input").AddComponent<InputManager>();
 		var game = new GameObject("Game").AddComponent<GameController>();
@@ -249,10 +249,10 @@ public class InputTests : EngineTest {
 		Assert.Equal(before + 1, updates);
 	}
 
-	// ---- I3 PassDragEventsUp
+	// ---- PassDragEventsUp
 
 	[Fact]
-	public void I3_DragOnChildDragsTheParent() {
+	public void DragOnChildDragsTheParent() {
 		Cam();
 		var boat = new GameObject("Boat").AddComponent<Draggable>();
 		var sail = new GameObject("Sail").AddComponent<PassDragEventsUp>();
@@ -265,10 +265,10 @@ public class InputTests : EngineTest {
 		Assert.False(boat.IsDragged);
 	}
 
-	// ---- I4 FormableNode
+	// ---- FormableNode
 
 	[Fact]
-	public void I4_NodeKeepsInsideLimitsAndAdaptiveLimitsFollowMarkers() {
+	public void NodeKeepsInsideLimitsAndAdaptiveLimitsFollowMarkers() {
 		var go = new GameObject("Node");
 		go.transform.position = new Vector3(1, 1, 0);
 		var box = go.AddComponent<BoxCollider>();
@@ -305,7 +305,7 @@ public class InputTests : EngineTest {
 		Near(new Vector3(ex, ey, 0), q);
 	}
 
-	// ---- I5 PlayerControlledCamera
+	// ---- PlayerControlledCamera
 
 	static PlayerControlledCamera ControlledCamera() {
 		var control = Cam().gameObject.AddComponent<PlayerControlledCamera>();
@@ -317,7 +317,7 @@ public class InputTests : EngineTest {
 	}
 
 	[Fact]
-	public void I5_FingerDragMovesCameraWithinLimitsAndFlickTweensOn() {
+	public void FingerDragMovesCameraWithinLimitsAndFlickTweensOn() {
 		var cam = ControlledCamera().transform;
 		// One finger drags through the mouse calls, as Unity's input simulates the mouse with touches.
 		Finger(0, new Vector2(960, 540), TouchPhase.Began);
@@ -385,10 +385,10 @@ public class InputTests : EngineTest {
 		Near(new Vector3(0, -2, z), control.transform.position);
 	}
 
-	// ---- I6 MoveTo and MoveOtherTo
+	// ---- MoveTo and MoveOtherTo
 
 	[Fact]
-	public void I6_MoveToTweensToTargetAndCancelRaisesNoFinish() {
+	public void MoveToTweensToTargetAndCancelRaisesNoFinish() {
 		var target = new GameObject("Target").transform;
 		target.position = new Vector3(4, 0, 0);
 		var move = new GameObject("Mover").AddComponent<MoveTo>();
@@ -481,10 +481,10 @@ public class InputTests : EngineTest {
 		Assert.False(move.StartMove());
 	}
 
-	// ---- I7 Follow
+	// ---- Follow
 
 	[Fact]
-	public void I7_FollowKeepsOffsetLooksAheadAndNeverMovesBack() {
+	public void FollowKeepsOffsetLooksAheadAndNeverMovesBack() {
 		var sheep = new GameObject("Sheep").AddComponent<Velocity>().transform;
 		var dog = Build<Follow>("Dog", f => {
 			f.transform.position = new Vector3(0, 1, 0);
@@ -548,12 +548,12 @@ public class InputTests : EngineTest {
 		Assert.True(dog.GetComponent<Rigidbody>().velocity.x > 0);
 	}
 
-	// ---- I8 FadeOutUIOnDrag and FadeOutUIOnTap
+	// ---- FadeOutUIOnDrag and FadeOutUIOnTap
 
 	[Theory]
 	[InlineData(true)]
 	[InlineData(false)]
-	public void I8_DragFadesTheDragHintAndTapTheTapHint(bool drag) {
+	public void DragFadesTheDragHintAndTapTheTapHint(bool drag) {
 		var dragHint = new GameObject("Drag hint").AddComponent<Image>();
 		dragHint.gameObject.AddComponent<FadeOutUIOnDrag>();
 		var tapHint = new GameObject("Tap hint").AddComponent<Image>();
@@ -584,10 +584,10 @@ public class InputTests : EngineTest {
 		Assert.Equal(1, kept.color.a);
 	}
 
-	// ---- I9 FadeSpriteAlpha
+	// ---- FadeSpriteAlpha
 
 	[Fact]
-	public void I9_SpriteAlphaFades() {
+	public void SpriteAlphaFades() {
 		var sprite = new GameObject("Arrow").AddComponent<SpriteRenderer>();
 		var fade = sprite.gameObject.AddComponent<FadeSpriteAlpha>();
 		fade.sprite = sprite;
@@ -607,12 +607,12 @@ public class InputTests : EngineTest {
 		Assert.Empty(EngineHost.Logs);
 	}
 
-	// ---- I10 FPSDisplay
+	// ---- FPSDisplay
 
 	[Theory]
 	[InlineData(false, "6.67 FPS")]
 	[InlineData(true, "10.00 FPS")]
-	public void I10_TextShowsFrameRateInItsFormat(bool direct, string shown) {
+	public void TextShowsFrameRateInItsFormat(bool direct, string shown) {
 		var text = new GameObject("FPS").AddComponent<Text>();
 		text.text = "{0} FPS";
 		text.gameObject.AddComponent<FPSDisplay>().direct = direct;

@@ -4,7 +4,7 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// Walking on splines, N1-N5, N9 and N10: crossings of hills and roads, route search, walking,
+/// Walking on splines: crossings of hills and roads, route search, walking,
 /// targets in turn, blocks and the sprite's facing.
 /// </summary>
 public class NavigationTests : EngineTest {
@@ -47,10 +47,10 @@ public class NavigationTests : EngineTest {
 
 	static Vector2 OnScreen(Spline s, float parameter) { return OnScreen(s.GetPositionOnSpline(parameter)); }
 
-	// ---- N1 Hill crossings
+	// ---- Hill crossings
 
 	[Fact]
-	public void N1_CrossingHillsHoldTheCrossingOnBothUntilOneIsDisabled() {
+	public void CrossingHillsHoldTheCrossingOnBothUntilOneIsDisabled() {
 		var (a, b) = TwoHills();
 		var ia = a.GetComponent<Intersector>();
 		var ib = b.GetComponent<Intersector>();
@@ -169,7 +169,7 @@ public class NavigationTests : EngineTest {
 		Assert.Empty(c.intersections);
 	}
 
-	// ---- N2 Road crossings
+	// ---- Road crossings
 
 	// A road at depth z from x0 to x1 along y = 0, with the Collider child (left at the world
 	// origin) holding its mesh and a box collider on layer "Road".
@@ -189,7 +189,7 @@ public class NavigationTests : EngineTest {
 	}
 
 	[Fact]
-	public void N2_RoadEndLinksToTheRoadItsRayHits() {
+	public void RoadEndLinksToTheRoadItsRayHits() {
 		Level();
 		var a = Road("A", 0, -5, 0, Intersector.Direction.Right);
 		var b = Road("B", 2, 0, 10, Intersector.Direction.Right);
@@ -206,10 +206,10 @@ public class NavigationTests : EngineTest {
 		Assert.Same(b, Assert.Single(a.intersections.Values).other.intersector);
 	}
 
-	// ---- N3 Route search
+	// ---- Route search
 
 	[Fact]
-	public void N3_TapOnOtherHillRoutesThroughTheCrossingAndTapFarAwayGivesNone() {
+	public void TapOnOtherHillRoutesThroughTheCrossingAndTapFarAwayGivesNone() {
 		var (a, b) = TwoHills();
 		var finder = Walker(a, 0.1f).navigator;
 		EngineHost.Step();
@@ -312,10 +312,10 @@ public class NavigationTests : EngineTest {
 		Assert.Equal(9f, mover.navigator.Target.Distance, 3);
 	}
 
-	// ---- N4 Walking
+	// ---- Walking
 
 	[Fact]
-	public void N4_WalksTheRouteWithItsEventsAndWalksOnAfterShaping() {
+	public void WalksTheRouteWithItsEventsAndWalksOnAfterShaping() {
 		var (a, b) = TwoHills();
 		var mover = Walker(a, 0.1f);
 		EngineHost.Step();
@@ -459,11 +459,11 @@ public class NavigationTests : EngineTest {
 		Assert.Equal(expected, new MapFloat(a, b, c, d).Map(v));
 	}
 
-	// ---- N5 Targets in turn
+	// ---- Targets in turn
 
 	// Move is called by scene events (animation, triggers); the test calls it.
 	[Fact]
-	public void N5_MoveOnSplineToReachesTwoTargetsInTurn() {
+	public void MoveOnSplineToReachesTwoTargetsInTurn() {
 		var (a, b) = TwoHills();
 		var mover = Walker(a, 0.1f);
 		var first = new GameObject("First").transform;
@@ -520,7 +520,7 @@ public class NavigationTests : EngineTest {
 		Assert.Equal(0.3f, mover.Parameter, 3);
 	}
 
-	// ---- N9 Block
+	// ---- Block
 
 	// A Block at the parameter of the hill; Block brings its SplineAligned.
 	static Block BlockOn(Spline hill, float parameter, string filterTag = "") {
@@ -535,7 +535,7 @@ public class NavigationTests : EngineTest {
 	}
 
 	[Fact]
-	public void N9_EnabledBlockStopsRoutesThroughItsSpot() {
+	public void EnabledBlockStopsRoutesThroughItsSpot() {
 		var (a, b) = TwoHills();
 		var finder = Walker(a, 0.9f).navigator;
 		var block = BlockOn(a, 0.7f);
@@ -561,10 +561,10 @@ public class NavigationTests : EngineTest {
 		Assert.Equal(blocked, !finder.SearchRoute(new SplinePosition(b, 0.9f)));
 	}
 
-	// ---- N10 FlipSprite
+	// ---- FlipSprite
 
 	[Fact]
-	public void N10_SpriteFlipsWhenTheWalkTurns() {
+	public void SpriteFlipsWhenTheWalkTurns() {
 		Level();
 		var mover = Walker(Hill("A", 0, -5, 0, 5, 0), 0.5f);
 		var sprite = new GameObject("Visuals").transform;

@@ -15,15 +15,15 @@ using Act = PlatformSpecific.Action;
 using Old = PlatformSpecific.Platforms;
 
 /// <summary>
-/// The platform services, jobs P1-P10.
+/// The platform services.
 /// </summary>
 public class PlatformTests : EngineTest {
 	static IReadOnlyList<string> Logs { get { return EngineHost.Logs; } }
 
-	// ---- P1 Files
+	// ---- Files
 
 	[Fact]
-	public void P1_FileWrittenThroughLocatorReadsBack() {
+	public void FileWrittenThroughLocatorReadsBack() {
 		var file = Locator.File;
 		string path = Path.Combine(file.SavePath, "p1.json");
 		Assert.False(file.Exists(path));
@@ -93,10 +93,10 @@ public class PlatformTests : EngineTest {
 			"[FileManagerNull] ReadFile", "[FileManagerNull] Stats: 'k': <NULL> bytes" }, Logs);
 	}
 
-	// ---- P2 Localization
+	// ---- Localization
 
 	[Fact]
-	public void P2_LocalizeAnswersTheLocaleLanguageOrTheId() {
+	public void LocalizeAnswersTheLocaleLanguageOrTheId() {
 		var text = ScriptableObject.CreateInstance<Localization>();
 		Scene.Set(text, "database", new[] { new Localization.Entry("start") { en_US = "Start", fr_FR = "Commencer" } });
 		text.fontMapping.en_US.scaleFactor = 2;
@@ -152,7 +152,7 @@ public class PlatformTests : EngineTest {
 		Assert.Equal(LanguageGroup.Unknown, ((ILocale)null).GetLanguageGroup());
 	}
 
-	// ---- P3 Achievements and stats
+	// ---- Achievements and stats
 
 	static T Asset<T>(string id) where T : ScriptableObject {
 		var asset = ScriptableObject.CreateInstance<T>();
@@ -161,7 +161,7 @@ public class PlatformTests : EngineTest {
 	}
 
 	[Fact]
-	public void P3_TimerStatFeedsAnAchievementThatUnlocksAtItsThreshold() {
+	public void TimerStatFeedsAnAchievementThatUnlocksAtItsThreshold() {
 		var stat = Asset<FloatStatAchievement>("DISTANCE");
 		stat.toUnlock = Asset<Achievement>("WALKER");
 		var timer = new GameObject("timer").AddComponent<TimerStat>();
@@ -239,10 +239,10 @@ public class PlatformTests : EngineTest {
 		Assert.Equal(added, timer.stat.Value);
 	}
 
-	// ---- P4 Rumble
+	// ---- Rumble
 
 	[Fact]
-	public void P4_RumbleControllersReportNoSupport() {
+	public void RumbleControllersReportNoSupport() {
 		Assert.False(Locator.Rumble.IsSupported);
 		Assert.Equal(NoFeature, Platform.Environment.Features & Feature.Rumble);
 		var rumble = new RumbleControllerDecorator(new RumbleControllerAndroid());
@@ -334,10 +334,10 @@ public class PlatformTests : EngineTest {
 		Assert.False(off.Update(ref value));
 	}
 
-	// ---- P5 Video
+	// ---- Video
 
 	[Fact]
-	public void P5_VideoPlayerPlatformPlaysThroughTheSceneVideoPlayer() {
+	public void VideoPlayerPlatformPlaysThroughTheSceneVideoPlayer() {
 		var go = new GameObject("video");
 		var unity = go.AddComponent<VideoPlayer>();
 		var video = go.AddComponent<VideoPlayerPlatform>();
@@ -408,10 +408,10 @@ public class PlatformTests : EngineTest {
 		Assert.Equal(new[] { t + "Instantiated", t + "Prepare", t + "PrepareCompleted", t + "Play", t + "Dispose" }, Logs);
 	}
 
-	// ---- P6 Platform input
+	// ---- Platform input
 
 	[Fact]
-	public void P6_KeyboardInputAnswersSpaceAndAxesForPlayerZero() {
+	public void KeyboardInputAnswersSpaceAndAxesForPlayerZero() {
 		Locator.InputIndex = 0;
 		var input = Locator.Input;
 		EngineHost.PressKey(KeyCode.Space);
@@ -487,7 +487,7 @@ public class PlatformTests : EngineTest {
 		Assert.Same(first, Locator.Input);
 	}
 
-	// ---- P7 Input thresholds
+	// ---- Input thresholds
 
 	static InputConfig Config(object thresholds, string name, float dragFactor) {
 		var config = Scene.Get<InputConfig>(thresholds, name);
@@ -499,7 +499,7 @@ public class PlatformTests : EngineTest {
 	[Theory]
 	[InlineData(true, 144f)]
 	[InlineData(false, 56.25f)]
-	public void P7_ThresholdsSquareThePixelThresholdAndApplyTheDragFactor(bool eventSystem, float threshold) {
+	public void ThresholdsSquareThePixelThresholdAndApplyTheDragFactor(bool eventSystem, float threshold) {
 		if (eventSystem)
 			new GameObject("events").AddComponent<EventSystem>().pixelDragThreshold = 8;
 		var config = ScriptableObject.CreateInstance<PlatformConfig>();
@@ -535,7 +535,7 @@ public class PlatformTests : EngineTest {
 		Assert.Equal(angle, new InputThresholdsSwitch.GyroToScreenAngles(30, 25, 2).GetForWidth(width));
 	}
 
-	// ---- P8 PlatformSpecific
+	// ---- PlatformSpecific
 
 	const PlatformType AnyPlatform = 0;
 	const Feature NoFeature = 0;
@@ -550,7 +550,7 @@ public class PlatformTests : EngineTest {
 	[InlineData(DeviceClass.Unknown, AnyPlatform, NoFeature, LanguageGroup.French | LanguageGroup.German, Act.Keep, false)]
 	[InlineData(DeviceClass.Console, AnyPlatform, NoFeature, LanguageGroup.Unknown, Act.Dissolve, true)]
 	[InlineData(DeviceClass.Unknown, AnyPlatform, NoFeature, LanguageGroup.Unknown, Act.Dissolve, false)]
-	public void P8_PlatformSpecificKeepsOrDropsItsObject(DeviceClass devices, PlatformType platforms, Feature features,
+	public void PlatformSpecificKeepsOrDropsItsObject(DeviceClass devices, PlatformType platforms, Feature features,
 			LanguageGroup language, Act action, bool kept) {
 		var go = new GameObject("specific");
 		go.SetActive(false);
@@ -622,10 +622,10 @@ public class PlatformTests : EngineTest {
 		Assert.Equal(DeviceClass.Console, specific.devices);
 	}
 
-	// ---- P9 Switch and PS4 parts
+	// ---- Switch and PS4 parts
 
 	[Fact]
-	public void P9_SwitchPartsReportNoSupport() {
+	public void SwitchPartsReportNoSupport() {
 		var go = new GameObject("switch");
 		go.AddComponent<EventSystem>();
 		var module = go.AddComponent<GyroPointerModule>();
@@ -641,10 +641,10 @@ public class PlatformTests : EngineTest {
 		Assert.Same(ps4, PS4Manager.Instance);
 	}
 
-	// ---- P10 Loggers
+	// ---- Loggers
 
 	[Fact]
-	public void P10_TaggedLoggerPrefixesItsTag() {
+	public void TaggedLoggerPrefixesItsTag() {
 		var logger = new LoggerTagged("Net");
 		logger.Log("up");
 		logger.LogWarnFormat("{0} of {1}", 1, 2);
