@@ -200,10 +200,9 @@ public abstract class Intersector : PoolActive<Intersector> {
         if (!enabled)
             return;
 
-        var vec = limits;
         Gizmos.color = Color.red;
-        Gizmos.DrawSphere(spline.GetPositionOnSpline(vec[0]), 0.1f);
-        Gizmos.DrawSphere(spline.GetPositionOnSpline(vec[1]), 0.1f);
+        Gizmos.DrawSphere(spline.GetPositionOnSpline(limits[0]), 0.1f);
+        Gizmos.DrawSphere(spline.GetPositionOnSpline(limits[1]), 0.1f);
 
         if (GameController.Instance == null) 
             return;
@@ -246,7 +245,7 @@ public abstract class Intersector : PoolActive<Intersector> {
     /// </summary>
     public void UpdateData() {
         // Unavoidable. There might be objects that are getting destroyed and disabled
-        if (!enabled || !gameObject.activeInHierarchy) // Unavoidable. There might be objects that are getting destroyed and disabled
+        if (!enabled || !gameObject.activeInHierarchy)
             return;
         UpdateGeometry();
         UpdateBounds();
@@ -306,7 +305,6 @@ public abstract class Intersector : PoolActive<Intersector> {
     protected Intersection AddIntersectionPair (Spline spline, Intersector neighbour, int direction, Vector3 screenPosition, Vector3 otherScreenPosition) {
         var hitPosition = MainCamera.Instance.ScreenToWorldPoint(screenPosition);
         var thisParameter = spline.GetClosestPointParam(hitPosition);
-        // The third argument is the spline of this path.
         var item = AddIntersection(thisParameter, direction, hitPosition, (Vector2) screenPosition);
         hitPosition = MainCamera.Instance.ScreenToWorldPoint(otherScreenPosition);
         var otherParameter = neighbour.spline.GetClosestPointParam(hitPosition);
@@ -320,8 +318,8 @@ public abstract class Intersector : PoolActive<Intersector> {
     /// </summary>
     public bool HasMoreIntersections(Intersection entered) {
         foreach (var intersect in intersections.Values) {
-            var direction = (int) entered.other.direction;
-            if (direction == intersect.direction && intersect != entered)
+            var otherDirection = entered.other.direction;
+            if (otherDirection == intersect.direction && intersect != entered)
                 return true;
         }
         return false;
@@ -361,9 +359,9 @@ public abstract class Intersector : PoolActive<Intersector> {
     public int GetAdjacentIntersections(float parameter, List<Intersection> neighbours, int direction = 0) {
         if (intersections.Count == 0)
             return 0;
-        var author = GetIntersection(parameter);
-        if (author != null) {
-            neighbours.Add(author);
+        var exact = GetIntersection(parameter);
+        if (exact != null) {
+            neighbours.Add(exact);
             return 1;
         }
 
@@ -541,7 +539,7 @@ public abstract class Intersector : PoolActive<Intersector> {
         var camera = MainCamera.Instance;
         var ray = camera.ScreenPointToRay(screenPoint);
         // Compared as squares, so no square root is needed for rejected candidates.
-        var generous = filter.maxScreenDistance * filter.maxScreenDistance;
+        var maxSqrDistance = filter.maxScreenDistance * filter.maxScreenDistance;
         int i = 0;
         foreach (var intersector in intersectors) {
             if (!filter.Usable(intersector))
@@ -549,7 +547,7 @@ public abstract class Intersector : PoolActive<Intersector> {
             var intersectorBounds = intersector.ScreenRect;
             // Cheap rejection: the distance from the point to the path's screen rectangle bounds
             // any point on the path.
-            if (intersectorBounds.GetDistance(screenPoint).sqrMagnitude > generous)
+            if (intersectorBounds.GetDistance(screenPoint).sqrMagnitude > maxSqrDistance)
                 continue;
             // Moves the plane so it meets the ray at this path's depth.
             plane.distance = intersector.transform.position.z;
@@ -559,19 +557,19 @@ public abstract class Intersector : PoolActive<Intersector> {
                 var splinePos = new SplinePosition(intersector.spline, hitPoint);
                 // The closest point is clamped into the usable limits before its screen distance
                 // is measured.
-                splinePos.Parameter = (float) splinePos.Parameter.Clamped(intersector.limits);
+                splinePos.Parameter = splinePos.Parameter.Clamped(intersector.limits);
                 var worldPos = splinePos.Position;
-                var mouseScreenPos = camera.WorldToScreenPoint(worldPos);
-                var dist = (Vector2) mouseScreenPos - screenPoint;
-                var axisDist = dist.sqrMagnitude;
+                var splineScreenPos = camera.WorldToScreenPoint(worldPos);
+                var dist = (Vector2) splineScreenPos - screenPoint;
+                var sqrDist = dist.sqrMagnitude;
                 // Range is checked on the unweighted distance; weighting only changes the ranking.
-                if (axisDist <= generous) {
+                if (sqrDist <= maxSqrDistance) {
                     if (filter.pickWeight != Vector2.one) {
                         dist.x *= filter.pickWeight.x;
                         dist.y *= filter.pickWeight.y;
-                        axisDist = dist.sqrMagnitude;
+                        sqrDist = dist.sqrMagnitude;
                     }
-                    distances[i] = (float) Math.Sqrt(axisDist);
+                    distances[i] = (float) Math.Sqrt(sqrDist);
                     positions[i] = splinePos;
                     i++;
                 }

@@ -116,8 +116,7 @@ public class RoadIntersector : Intersector {
         }
         var dist = MainCamera.Instance.farClipPlane - MainCamera.Instance.transform.position.z;
 
-        var layers = new string[] { "Road" };
-        var hits = Physics.RaycastAll(ray, dist, LayerMask.GetMask(layers));
+        var hits = Physics.RaycastAll(ray, dist, LayerMask.GetMask("Road"));
         foreach (var hit in hits) {
             // The component is looked up on the collider's parent, then on its grandparent.
             var road = hit.collider.transform.parent.GetComponent<RoadIntersector>();

@@ -16,7 +16,7 @@ public class SplineIntersector : Intersector
     /// for exact hits.
     /// </summary>
     const float fuzzyThickness = 0.2f;
-    [TooltipAttribute("Make a new line every x units to approximate the spline for intersecting")]
+    [Tooltip("Make a new line every x units to approximate the spline for intersecting")]
     [Range(0.1f, 5)]
     public float lineStepLength = 2;
     public float verticalOffset = 0.1f;
@@ -287,7 +287,7 @@ public class SplineIntersector : Intersector
         // Hits are now in x order. Perfect hits are always added. Hits that are Connected in a row
         // form one run, and the run keeps the hit with the lowest type value. When the run ends,
         // that hit is added only if its type ranks above FuzzyOther.
-        SplineLine.IntersectionType type2 = SplineLine.IntersectionType.None;
+        SplineLine.IntersectionType runType = SplineLine.IntersectionType.None;
         int indexInList = 0;
         for (int i = 0; i < localIntersections.Count; i++)
         {
@@ -297,17 +297,17 @@ public class SplineIntersector : Intersector
             if (newType == SplineLine.IntersectionType.Perfect)
             {
                 AddIntersectionPair(localIntersections.Values[i]);
-                type2 = SplineLine.IntersectionType.Perfect;
+                runType = SplineLine.IntersectionType.Perfect;
             }
 
             
 
             // The comparison is strict, so on a tie the earlier (leftmost) hit stays.
-            if (type2 == SplineLine.IntersectionType.None || newType < type2)
+            if (runType == SplineLine.IntersectionType.None || newType < runType)
             {
-                // own is lower if newType == type2
+                // own is lower if newType == runType
                 indexInList = i;
-                type2 = newType;
+                runType = newType;
             }
 
 
@@ -325,13 +325,13 @@ public class SplineIntersector : Intersector
             // or wasnt near it
             // -> create an intersection pair 
             //    if there isnt any FuzzyOther
-            if (type2 > SplineLine.IntersectionType.FuzzyOther)
+            if (runType > SplineLine.IntersectionType.FuzzyOther)
             {
                 
                 AddIntersectionPair(localIntersections.Values[indexInList]);
             }
             
-            type2 = SplineLine.IntersectionType.None;
+            runType = SplineLine.IntersectionType.None;
 
         }
 
