@@ -143,7 +143,7 @@ public class DraggableEvents : MonoBehaviour, IBeginDragHandler, IDragHandler, I
 
     public void Start()
     {
-        gameController = SingletonBehavior<GameController>.Instance;
+        gameController = GameController.Instance;
 
         // A zero-length duration range would divide by zero when mapping, so the spring is held
         // constant at springStrength instead.
@@ -201,7 +201,7 @@ public class DraggableEvents : MonoBehaviour, IBeginDragHandler, IDragHandler, I
         dragStartTime = Time.time;
         dragPointerId = touchData.id;
         // Stored so the first Update delta is measured from the press, not from zero.
-        lastPointerPosition = SingletonBehavior<InputManager>.Instance.GetPointerPosition(touchData.id);
+        lastPointerPosition = InputManager.Instance.GetPointerPosition(touchData.id);
 
         dragAnchor = new GameObject(name + " Drag Anchor").transform;
         Rigidbody anchorBody = null;
@@ -231,9 +231,7 @@ public class DraggableEvents : MonoBehaviour, IBeginDragHandler, IDragHandler, I
 
             if (minAnchorPosition != null && maxAnchorPosition != null)
             {
-                Vector3 newPos = dragAnchor.position;
-                newPos = ExtensionMethods.StayInsideLimits2D(dragAnchor.position, minAnchorPosition.position, maxAnchorPosition.position);
-                dragAnchor.position = newPos;
+                dragAnchor.position = ExtensionMethods.StayInsideLimits2D(dragAnchor.position, minAnchorPosition.position, maxAnchorPosition.position);
             }
         }
 
@@ -267,7 +265,7 @@ public class DraggableEvents : MonoBehaviour, IBeginDragHandler, IDragHandler, I
     {
         if (IsDragged)
         {
-            Vector2 pointerPosition = SingletonBehavior<InputManager>.Instance.GetPointerPosition(dragPointerId);
+            Vector2 pointerPosition = InputManager.Instance.GetPointerPosition(dragPointerId);
             pointerDeltaX = pointerPosition.x - lastPointerPosition.x;
             lastPointerPosition = pointerPosition;
             SetDragPosition(GetWorldPoint(pointerPosition));
@@ -289,7 +287,7 @@ public class DraggableEvents : MonoBehaviour, IBeginDragHandler, IDragHandler, I
 
             if (dragOnHover)
             {
-                if (SingletonBehavior<InputManager>.Instance.IsPointerUp(dragPointerId))
+                if (InputManager.Instance.IsPointerUp(dragPointerId))
                 {
                     EndDrag();
                 }
@@ -381,7 +379,7 @@ public class DraggableEvents : MonoBehaviour, IBeginDragHandler, IDragHandler, I
 
     private void stopDragging()
     {
-        PointerData pointerData =  SingletonBehavior<InputManager>.Instance.GetPointerData(dragPointerId);
+        PointerData pointerData =  InputManager.Instance.GetPointerData(dragPointerId);
         // Final horizontal pointer delta at release, read by others through pointerDeltaX after
         // the drag ends.
         pointerDeltaX = pointerData.position.x - lastPointerPosition.x;

@@ -189,7 +189,7 @@ public class MoveOnSpline : SplineAligned, IMovement {
         // The automatic offset lifts the character by half its height so it stands on the spline
         // instead of sinking into it.
         if (!keepOffset && autoOffset) {
-            offset.z = -0f;
+            offset.z = 0f;
             offset.y = transform.localScale.y / 2f;
         }
         base.Start ();
@@ -211,35 +211,35 @@ public class MoveOnSpline : SplineAligned, IMovement {
         // whenCameraMoves after Start has no effect.
         switch (whenShaping) {
             case InterruptionType.Adjust:
-                SingletonBehavior<GameController>.Instance.shapingDone.AddListener (Reroute);
+                GameController.Instance.shapingDone.AddListener (Reroute);
                 break;
             case InterruptionType.Pause:
-                SingletonBehavior<GameController>.Instance.shapingStarted.AddListener (() => Freeze (true));
-                SingletonBehavior<GameController>.Instance.shapingDone.AddListener (() => Freeze (false));
+                GameController.Instance.shapingStarted.AddListener (() => Freeze (true));
+                GameController.Instance.shapingDone.AddListener (() => Freeze (false));
                 break;
             case InterruptionType.Interrupt:
-                SingletonBehavior<GameController>.Instance.shapingStarted.AddListener (Interrupt);
-                SingletonBehavior<GameController>.Instance.shapingDone.AddListener (Proceed);
+                GameController.Instance.shapingStarted.AddListener (Interrupt);
+                GameController.Instance.shapingDone.AddListener (Proceed);
                 break;
             case InterruptionType.Stop:
-                SingletonBehavior<GameController>.Instance.shapingStarted.AddListener (stop);
+                GameController.Instance.shapingStarted.AddListener (stop);
                 break;
         }
 
         switch (whenCameraMoves) {
             case InterruptionType.Adjust:
-                SingletonBehavior<GameController>.Instance.cameraMoveDone.AddListener (Reroute);
+                GameController.Instance.cameraMoveDone.AddListener (Reroute);
                 break;
             case InterruptionType.Pause:
-                SingletonBehavior<GameController>.Instance.cameraMoveStarted.AddListener (() => Freeze (true));
-                SingletonBehavior<GameController>.Instance.cameraMoveDone.AddListener (() => Freeze (false));
+                GameController.Instance.cameraMoveStarted.AddListener (() => Freeze (true));
+                GameController.Instance.cameraMoveDone.AddListener (() => Freeze (false));
                 break;
             case InterruptionType.Interrupt:
-                SingletonBehavior<GameController>.Instance.cameraMoveStarted.AddListener (Interrupt);
-                SingletonBehavior<GameController>.Instance.cameraMoveDone.AddListener (Proceed);
+                GameController.Instance.cameraMoveStarted.AddListener (Interrupt);
+                GameController.Instance.cameraMoveDone.AddListener (Proceed);
                 break;
             case InterruptionType.Stop:
-                SingletonBehavior<GameController>.Instance.cameraMoveStarted.AddListener (stop);
+                GameController.Instance.cameraMoveStarted.AddListener (stop);
                 break;
         }
     }
@@ -335,7 +335,7 @@ public class MoveOnSpline : SplineAligned, IMovement {
 
     protected void Reroute () {
         var t = Target; // keep same insertParameter
-        if (t != null) { this.MoveTo (Target, true); }
+        if (t != null) { this.MoveTo (t, true); }
     }
 
     /// <summary>
@@ -621,19 +621,19 @@ public class MoveOnSpline : SplineAligned, IMovement {
             // lookups.
             midpoint.y += SmoothSwitchJumpHeight (direction.z);
 
-            var firstDirection = new GoTweenConfig ().position (midpoint);
-            var secondDirection = new GoTweenConfig ().position (target);
+            var firstHalfConfig = new GoTweenConfig ().position (midpoint);
+            var secondHalfConfig = new GoTweenConfig ().position (target);
             if (rotateWithSpline) {
                 var finalRotation = Quaternion.Euler (CalculateRotation (switchPoint.Rotation));
                 var midRotation = Quaternion.Lerp (transform.rotation, finalRotation, .5f);
-                firstDirection = firstDirection.rotation (midRotation);
-                secondDirection = secondDirection.rotation (finalRotation);
+                firstHalfConfig = firstHalfConfig.rotation (midRotation);
+                secondHalfConfig = secondHalfConfig.rotation (finalRotation);
             }
 
             //	1/2 is because we have two lerps, one is going down, the other up, only one matters
             var duration = SmoothSwitchDuration (direction.z) / 2f;
-            var first = Go.to (transform, duration, firstDirection.setEaseType (smoothSwitchEaseIn));
-            var second = Go.to (transform, duration, secondDirection.setEaseType (smoothSwitchEaseOut));
+            var first = Go.to (transform, duration, firstHalfConfig.setEaseType (smoothSwitchEaseIn));
+            var second = Go.to (transform, duration, secondHalfConfig.setEaseType (smoothSwitchEaseOut));
             smoothSwitchTween = new GoTweenChain ();
             smoothSwitchTween.append (first).append (second);
 

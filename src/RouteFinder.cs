@@ -125,9 +125,9 @@ public class RouteFinder : MonoBehaviour {
             // On failure the route holds only the first candidate, so StartPoint and Target both
             // return it. An empty candidate list leaves the route empty.
             route.Clear();
-            var enumtor = possibleTargets.GetEnumerator();
-            if(enumtor.MoveNext()) {
-                var waypoint = new Waypoint(enumtor.Current); // also used in queued taps later on
+            var enumerator = possibleTargets.GetEnumerator();
+            if(enumerator.MoveNext()) {
+                var waypoint = new Waypoint(enumerator.Current); // also used in queued taps later on
                 route.AddFirst(waypoint);
             }
         }
@@ -356,12 +356,12 @@ public class RouteFinder : MonoBehaviour {
         var node = rawRoute.First.Next;     //start at index 1
 
         while(node != null) {
-            Spline last = node.Value.Spline;
+            Spline current = node.Value.Spline;
             Spline previous = node.Previous == null ? null : node.Previous.Value.Spline;
             Spline next = node.Next == null ? null : node.Next.Value.Spline;
 
             // all waypoints are on the same spline - cut out the middle
-            if(last == previous && last == next) {
+            if(current == previous && current == next) {
                 // Relink the chain before dropping the middle waypoint. The node is advanced
                 // first, so the removed node is never the one the loop holds.
                 node.Previous.Value.next = node.Next.Value;
@@ -394,8 +394,8 @@ public class RouteFinder : MonoBehaviour {
                         float xJumpDistance = leapDistance / 2f;
                         float yJumpDistance = leapDistance / 2f;
 
-                        int lastDirection = node.Previous.Value.Direction * 1;
-                        int direction = node.Value.Direction * 1;
+                        int lastDirection = node.Previous.Value.Direction;
+                        int direction = node.Value.Direction;
 
                         bool oppositeDirection = (lastDirection != direction);
                         bool switchAllowed = node.Value.intersection.AllowDirection(-lastDirection);

@@ -84,9 +84,9 @@ public class Sheep : MoveOnSpline
         var anchor = navigator.SplineAnchor;
         // The anchor is set to this sheep only for this call and then restored.
         navigator.SplineAnchor = this;
-        bool btn = base.MoveTo(splinePosition, showFailure);
+        bool moved = base.MoveTo(splinePosition, showFailure);
         navigator.SplineAnchor = anchor;
-        return btn;
+        return moved;
     }
 
     public override void stop()

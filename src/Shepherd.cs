@@ -116,7 +116,7 @@ public class Shepherd : MonoBehaviour
 
     private void Awake()
     {
-        SingletonBehavior<GameController>.Instance.characterChanged.AddListener(OnCharacterChanged);
+        GameController.Instance.characterChanged.AddListener(OnCharacterChanged);
 
         navigator = GetComponent<RouteFinder>();
         character = FindObjectOfType<Character>();
@@ -158,7 +158,7 @@ public class Shepherd : MonoBehaviour
             bool stayOnScreenCached = navigator.stayOnScreen;
             navigator.stayOnScreen = false;
 
-            RestingSpot closestSpot = GetClosestsRestingSpot();
+            RestingSpot closestSpot = GetClosestRestingSpot();
             MoveToRestingSpot(closestSpot);
 
             navigator.stayOnScreen = stayOnScreenCached;
@@ -258,14 +258,14 @@ public class Shepherd : MonoBehaviour
 
     private void MoveOn()
     {
-        float posCount = walkingScreenDistance;
+        float screenDistance = walkingScreenDistance;
         float dir = currentDirectionRight ? 1 : -1;
 
         // see whether continueing on the same path is possible
         Vector2 target1 = Camera.main.WorldToScreenPoint(transform.position);
         Vector2 target2 = target1;
-        target1.x += posCount * dir;
-        target2.x -= posCount * dir;
+        target1.x += screenDistance * dir;
+        target2.x -= screenDistance * dir;
         
         // try to move in first direction
         // if no target can be found, continue in opposite direction
@@ -308,16 +308,16 @@ public class Shepherd : MonoBehaviour
                 
                 int turns = 0;
                 LinkedListNode<Waypoint> waypoint = route.First;
-                int lastWAyDirection = lastDirection;                
+                int lastWayDirection = lastDirection;                
                 while(!waypoint.Value.IsTarget)                
                 {
                     if(!waypoint.Value.IsSwitchPoint)                    
                     {
-                        if(waypoint.Value.Direction != lastWAyDirection)
+                        if(waypoint.Value.Direction != lastWayDirection)
                         {
                             turns++;
                         }
-                        lastWAyDirection = waypoint.Value.Direction;                                            
+                        lastWayDirection = waypoint.Value.Direction;                                            
                     }
                     waypoint = waypoint.Next;
                 }
@@ -406,7 +406,7 @@ public class Shepherd : MonoBehaviour
         return PathFailReason.None;
     }
 
-    private RestingSpot GetClosestsRestingSpot(bool inScreenSpace = true)
+    private RestingSpot GetClosestRestingSpot(bool inScreenSpace = true)
     {
         if (restingSpots.Length == 0)
             return null;
@@ -440,7 +440,7 @@ public class Shepherd : MonoBehaviour
         stayOnPath.Set(target);
 
         lastRestingSpot = currentRestingSpot;
-        currentRestingSpot = targetSpot == null ? GetClosestsRestingSpot(false) : targetSpot;
+        currentRestingSpot = targetSpot == null ? GetClosestRestingSpot(false) : targetSpot;
 
         CalculateIdleParameters();
 
