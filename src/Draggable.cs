@@ -118,9 +118,7 @@ public class Draggable : MonoBehaviour, IBeginDragHandler, IEndDragHandler, IDra
 
             if (minAnchorPosition != null && maxAnchorPosition != null)
             {
-                Vector3 newPos = dragAnchor.position;
-                newPos = ExtensionMethods.StayInsideLimits2D(dragAnchor.position, minAnchorPosition.position, maxAnchorPosition.position);
-                dragAnchor.position = newPos;
+                dragAnchor.position = ExtensionMethods.StayInsideLimits2D(dragAnchor.position, minAnchorPosition.position, maxAnchorPosition.position);
             }
         }
 

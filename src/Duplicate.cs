@@ -32,7 +32,7 @@ public class Duplicate : MonoBehaviour
 
         // Spacing is the full bounds width on x, so copies touch edge to edge; amount 3 at width 2
         // places them at x+2, x+4 and x+6.
-        var bounds = ExtensionMethods.GetBounds(gameObject).size.x;
+        var width = ExtensionMethods.GetBounds(gameObject).size.x;
 
         // The prototype is copied before the Cloned child exists, so copies never contain earlier
         // copies.
@@ -40,18 +40,17 @@ public class Duplicate : MonoBehaviour
         // Removing Duplicate from the prototype keeps copies from cloning themselves in Start.
         DestroyImmediate(proto.GetComponent<Duplicate>());
 
-        GameObject clonedTransform = new GameObject("Cloned");
-        clonedTransform.transform.SetParent(transform);
-        clonedTransform.transform.localPosition = Vector3.zero;
+        GameObject clonedParent = new GameObject("Cloned");
+        clonedParent.transform.SetParent(transform);
+        clonedParent.transform.localPosition = Vector3.zero;
 
-        GameObject clone = null;
         for (int i = 0; i < amount; i++)
         {
-            nextPosition.x += bounds;
+            nextPosition.x += width;
 
-            clone = Instantiate(proto, nextPosition, Quaternion.identity);
-            clone.name = this.gameObject.name + "(Clone) (" + i + ")";
-            clone.transform.SetParent(clonedTransform.transform);
+            GameObject copy = Instantiate(proto, nextPosition, Quaternion.identity);
+            copy.name = this.gameObject.name + "(Clone) (" + i + ")";
+            copy.transform.SetParent(clonedParent.transform);
         }
 
         // Only the prototype is removed; the copies stay under Cloned.

@@ -367,14 +367,12 @@ public class DynamicSound : MonoBehaviour
 
         lastChange = time;
 
-        var count = 0;
         inProgress = true;
         while (true)
         {
             // can't wait for floating update because if it falls out of the scene view updates cease and yield deadlocks.
             yield return Yield;
 
-            count++;
             var deltaTime = time - lastChange;
             lastChange = time;
             // Several loop passes can fall in one fixed step; those passes change nothing.

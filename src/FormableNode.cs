@@ -24,16 +24,16 @@ public class FormableNode : MonoBehaviour {
 	protected virtual void Start () {
 		splineNode = GetComponent<SplineNode>();
 		// The collider's world bounds become the limits, and the collider is then disabled.
-		var limits = GetComponent<BoxCollider>();
-		if (limits != null) {
-			setLimits(limits.bounds);
-			limits.enabled = false;
+		var limitsCollider = GetComponent<BoxCollider>();
+		if (limitsCollider != null) {
+			setLimits(limitsCollider.bounds);
+			limitsCollider.enabled = false;
 		}
 	}
 	
 	public void setLimits(Bounds bounds){
 		// Only x and y are kept; the z extent of the bounds is ignored.
-		limits = new Rect((bounds.min.x), (bounds.min.y), (bounds.size.x), (bounds.size.y));
+		limits = new Rect(bounds.min.x, bounds.min.y, bounds.size.x, bounds.size.y);
 	}
 	
 	public bool overVerticalLimits(Vector3 pos) {

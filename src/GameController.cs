@@ -107,11 +107,11 @@ public class GameController : SingletonBehavior<GameController> {
 			data.ticks = System.DateTime.UtcNow.Ticks;
 			// Each time focus returns, progress stamped with current UTC ticks is synced after a
 			// 0.5 s delay.
-			GameStateSyncManager.DelayedSyncData(data, OnSyncSuccesful, delegate (string error) { Debug.Log(error);}, this,0.5f);
+			GameStateSyncManager.DelayedSyncData(data, OnSyncSuccessful, delegate (string error) { Debug.Log(error);}, this,0.5f);
 		}
 	}
 
-	void OnSyncSuccesful(GameState.SyncedData syncedData) {
+	void OnSyncSuccessful(GameState.SyncedData syncedData) {
 		Debug.Log("Save successful. Check if we have to reload level");
 		// If the synced level differs from the loaded one, that level is loaded to match.
 		if (LevelLoader.LevelNumber != syncedData.currentLevel) {

@@ -180,7 +180,7 @@ public class PCSettings : PoolActive<PCSettings>
 				}
 				break;
 			case Type.VSync:
-				vSync = QualitySettings.vSyncCount > 0 ? true : false;
+				vSync = QualitySettings.vSyncCount > 0;
 				if(nameText != null)
 				{
 					nameText.text = "V Sync";
@@ -224,7 +224,7 @@ public class PCSettings : PoolActive<PCSettings>
 		float left = contentWidth/2f - volumeBarMargins;
 		// Spacing that spreads the bars over the width minus both margins; for 400, 80 and 10 bars
 		// it is 240/9 ≈ 26.7.
-		float gap = (contentWidth - 2*volumeBarMargins)/(float)(volumeBarCount-1);
+		float gap = (contentWidth - 2*volumeBarMargins)/(volumeBarCount-1);
 
 		volumeLines = new Text[volumeBarCount];
 		for(int i=0; i<volumeBarCount; i++)
@@ -307,10 +307,10 @@ public class PCSettings : PoolActive<PCSettings>
 	{
 		// The prefab colour is reused for both states; only the alpha differs, so bars below the
 		// volume show solid and the rest at 0.3.
-		Color off = volumeLines == null || volumeLines[0] == null ? Color.white : volumeLines[0].color;
-		Color on = off;
-		off.a = 1f;
-		on.a = 0.3f;
+		Color filledColor = volumeLines == null || volumeLines[0] == null ? Color.white : volumeLines[0].color;
+		Color emptyColor = filledColor;
+		filledColor.a = 1f;
+		emptyColor.a = 0.3f;
 		for(int i=0; i<volumeBarCount; i++)
 		{
 			if(volumeLines[i] == null)
@@ -319,11 +319,11 @@ public class PCSettings : PoolActive<PCSettings>
 			}
 			if(i < volume)
 			{
-				volumeLines[i].color = off;
+				volumeLines[i].color = filledColor;
 			}
 			else
 			{
-				volumeLines[i].color = on;
+				volumeLines[i].color = emptyColor;
 			}
 		}
 		switch(type)
@@ -350,9 +350,8 @@ public class PCSettings : PoolActive<PCSettings>
 		{
 			case Type.Music:
 			case Type.SoundEffects:
-				// The compound assignment already lowers volume, and Max then keeps it from going
-				// below 0.
-				volume = Mathf.Max(0, volume -= 1);
+				// Max keeps volume from going below 0.
+				volume = Mathf.Max(0, volume - 1);
 				break;
 			case Type.Resolution:
 			case Type.AntiAliasing:
@@ -380,7 +379,7 @@ public class PCSettings : PoolActive<PCSettings>
 		{
 			case Type.Music:
 			case Type.SoundEffects:
-				volume = Mathf.Min(volumeBarCount, volume += 1);
+				volume = Mathf.Min(volumeBarCount, volume + 1);
 				break;
 			case Type.Resolution:
 			case Type.AntiAliasing:
