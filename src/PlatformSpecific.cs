@@ -91,8 +91,8 @@ public class PlatformSpecific : MonoBehaviour
 	{
 		var keep = action == Action.Keep;
 
-		bool platformCheck = (devices == 0 || (devices & Platform.Environment.DeviceClass) != 0);
-		bool deviceCheck = (platforms == 0 || (platforms & Platform.Environment.Platform) != 0);
+		bool deviceCheck = (devices == 0 || (devices & Platform.Environment.DeviceClass) != 0);
+		bool platformCheck = (platforms == 0 || (platforms & Platform.Environment.Platform) != 0);
 		bool featureCheck = (features == 0 || (features & Platform.Environment.Features) != 0);
 		bool languageCheck = (language == 0 || (language & Locator.Locale.GetLanguageGroup()) != 0);
 

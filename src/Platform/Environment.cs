@@ -23,7 +23,7 @@ namespace Platform
 		/// <summary>
 		/// Evaluated once, when the class is first used; later screen changes do not update it.
 		/// </summary>
-		public static readonly Feature Features = (Feature)(
+		public static readonly Feature Features = (
 			                                          (Locator.Rumble.IsSupported ? Feature.Rumble : 0) |
 			                                          ((float)Screen.width / Screen.height > 2f ? Feature.WideSreen : 0) |
 			                                          (Screen.width >= 3840 && Screen.height >= 2160 ? Feature.Resolution4K : 0) |

@@ -37,8 +37,7 @@ namespace Platform
 
             if(!languageMap.TryGetValue(systemLang,out locLang))
             {
-                // Matches FALLBACK_LANGUAGE; change both together.
-                locLang = Language.en_US;
+                locLang = FALLBACK_LANGUAGE;
             }
 			return locLang;
         }

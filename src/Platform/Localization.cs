@@ -182,15 +182,15 @@ namespace Platform
             {
                 if (e.id == id)
                 {
-                    string local = e.GetLocalization(id, Locator.Locale.GetLanguage());
+                    string localized = e.GetLocalization(id, Locator.Locale.GetLanguage());
 
-                    if(local == null || local == string.Empty)
+                    if(localized == null || localized == string.Empty)
                     {
                         return id;
                     }
                     else
                     {
-                        return local;
+                        return localized;
                     }
                 }
             }

@@ -15,7 +15,7 @@ namespace Platform
 		public void LogError(string message) { Debug.LogError(message); }
 		public void LogErrorFormat(string format, params object[] args) { Debug.LogErrorFormat(format, args); }
 		public void LogException(Exception e) { Debug.LogException(e); }
-		public void Assert(bool assert, string messsage) { }
+		public void Assert(bool assert, string message) { }
 		public void AssertFormat(bool assert, string format, params object[] args) { }
 	}
 }

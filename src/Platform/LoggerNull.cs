@@ -14,7 +14,7 @@ namespace Platform
 		public void LogError(string message) { }
 		public void LogErrorFormat(string format, params object[] args) { }
 		public void LogException(Exception e) { }
-		public void Assert(bool assert, string messsage) { }
+		public void Assert(bool assert, string message) { }
 		public void AssertFormat(bool assert, string format, params object[] args) { }
 	}
 }

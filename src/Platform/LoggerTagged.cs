@@ -22,7 +22,7 @@ namespace Platform
 		/// Only the exception's type name and message are logged, not the stack trace.
 		/// </summary>
 		public void LogException( Exception e ) { LogErrorFormat( "{0}: {1}", e.GetType().Name, e.Message); }
-		public void Assert( bool assert, string messsage ) { Locator.Logger.Assert( assert, prefix + messsage ); }
+		public void Assert( bool assert, string message ) { Locator.Logger.Assert( assert, prefix + message ); }
 		public void AssertFormat( bool assert, string format, params object[] args ) { Locator.Logger.AssertFormat( assert, prefix + format, args ); }
 	}
 }

@@ -1,12 +1,12 @@
 namespace Platform
 {
 	// Decorator for the services. Allows logging of calls to services
-	public abstract class ServiceDecorator<IService>
+	public abstract class ServiceDecorator<TService>
 	{
 		/// <summary>
 		/// Never null: a missing service is replaced by the subclass's null service.
 		/// </summary>
-		readonly IService decoratedInstance;
+		readonly TService decoratedInstance;
 		readonly LoggerTagged logger;
 
 		public ServiceDecorator ()
@@ -19,19 +19,19 @@ namespace Platform
 			logger = new LoggerTagged (type.Name);
 		}
 
-		public ServiceDecorator (IService wrapped)
+		public ServiceDecorator (TService wrapped)
 		{
 			decoratedInstance = wrapped == null ? GetNullService () : wrapped;
 			var type = decoratedInstance.GetType ();
 			logger = new LoggerTagged (type.Name);
 		}
 
-		protected IService wrapped
+		protected TService wrapped
 		{
 			get { return decoratedInstance; }
 		}
 
-		protected abstract IService GetNullService ();
+		protected abstract TService GetNullService ();
 
 		protected void Log(string message)
 		{

@@ -43,8 +43,8 @@ namespace Platform.Switch
 		/// Maps pointer ids 0 to 39 onto a config index; ids of 40 or more would fall outside the
 		/// array.
 		/// </summary>
-		private static int[] pointerDevideMap = new int[40];
-		private static InputConfig[] devideValueMap = new InputConfig[3];
+		private static int[] pointerDeviceMap = new int[40];
+		private static InputConfig[] deviceValueMap = new InputConfig[3];
 		private static float[] dragThresholdSqr = new float[3];
 
 
@@ -52,9 +52,9 @@ namespace Platform.Switch
 		{
 			base.Initialize();
 			// Ids 0 to 19 use main, 20 to 29 gyro, and 30 to 39 stick.
-			for (int i = 0; i < pointerDevideMap.Length; ++i)
+			for (int i = 0; i < pointerDeviceMap.Length; ++i)
 			{
-				pointerDevideMap[i] = i >= 30 ? 2 : (i >= 20 ? 1 : 0);
+				pointerDeviceMap[i] = i >= 30 ? 2 : (i >= GyroPointerModule.POINTER_ID_OFFSET ? 1 : 0);
 			}
 		}
 
@@ -66,13 +66,13 @@ namespace Platform.Switch
 		{
 			base.Apply();
 
-			devideValueMap[0] = main;
-			devideValueMap[1] = gyro;
-			devideValueMap[2] = stick;
+			deviceValueMap[0] = main;
+			deviceValueMap[1] = gyro;
+			deviceValueMap[2] = stick;
 
-			for (int i = 0; i < devideValueMap.Length; ++i)
+			for (int i = 0; i < deviceValueMap.Length; ++i)
 			{
-				dragThresholdSqr[i] = pixelDragThresholdSqr * devideValueMap[i].dragFactor * devideValueMap[i].dragFactor;
+				dragThresholdSqr[i] = pixelDragThresholdSqr * deviceValueMap[i].dragFactor * deviceValueMap[i].dragFactor;
 			}
 		}
 
@@ -82,9 +82,9 @@ namespace Platform.Switch
 		/// </summary>
 		public override float GetDragThresholdSqr(int pointerId)
 		{
-			return dragThresholdSqr[pointerDevideMap[pointerId]];
+			return dragThresholdSqr[pointerDeviceMap[pointerId]];
 		}
 
-		public override InputConfig this[int pointerId] => devideValueMap[pointerDevideMap[pointerId]];
+		public override InputConfig this[int pointerId] => deviceValueMap[pointerDeviceMap[pointerId]];
 	}
 }
